@@ -1,0 +1,41 @@
+using UnityEngine;
+
+// TextBoxArea, 30, 30, 30, 30> 
+
+public class TextBoxAreaGSC : GameScriptCommand 
+{
+	public int XPos;
+	public int YPos;
+	public int Width;
+	public int Height;
+	
+	public TextBoxAreaGSC(int X, int Y, int W, int H)
+	{
+		XPos = X;
+		YPos = Y;
+		Width = W;
+		Height = H;
+	}
+		
+	/// <summary>
+	/// Sets the text box rectangle from position and size, then finishes immediately.
+	/// </summary>
+	protected override void Begin() 
+	{
+		InGamePanel.Instance.SetTextBoxArea(XPos, YPos, Width, Height);
+	}
+	
+	protected override bool DoUpdate(float DT)
+	{
+		return false;
+	}
+	
+	protected override void Finish()
+	{
+	}
+	
+	protected override System.Type GetCommandType()
+	{
+		return typeof(TextBoxAreaGSC);
+	}
+}
