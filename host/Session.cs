@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>
+	/// One run of the game: loads the first scene, runs frames and turns the host's commands into
+	/// what the engine would get from the player, and prints the screen on "show".
+	/// </summary>
+	public class Session
+	{
+		static readonly Vector2 Centre = new Vector2(640, 360);
+		readonly TextWriter Out;
+		int NextTouch = 1;
+
+		public Session(string GameFolder, string Scene, string DataPath, TextWriter Output)
+		{
+			Out = Output;
+			string Data = DataPath ?? Path.Combine(GameFolder, "SaveData");
+			Directory.CreateDirectory(Data);
+			Player.Reset(Path.GetFullPath(GameFolder), Path.GetFullPath(Data));
+			Player.SceneLoader = Name => Scenes.Load(Name, GameFolder);
+			Scenes.Load(Scene, GameFolder);
+		}
+
+		public bool Ended
+		{
+			get { return Player.QuitRequested; }
+		}
+
+		public void Run(string Line)
+		{
+			string[] Words = Line.Trim().Split(new[] { ' ' }, 2);
+			string Arg = Words.Length > 1 ? Words[1] : string.Empty;
+			switch (Words[0])
+			{
+				case "":
+					break;
+				case "wait":
+					Wait(float.Parse(Arg, CultureInfo.InvariantCulture));
+					break;
+				case "tap":
+					Touch(Centre, Centre, 1);
+					break;
+				case "show":
+					Out.Write(Show());
+					break;
+				default:
+					Console.Error.WriteLine("Unknown host command:" + Words[0]);
+					break;
+			}
+		}
+
+		// Frames for the given seconds of game time.
+		public void Wait(float Seconds)
+		{
+			float End = UnityEngine.Time.time + Seconds - 0.0001f;
+			while (UnityEngine.Time.time < End && !Ended && UnityEngine.Time.timeScale > 0)
+			{
+				Player.Frame();
+			}
+		}
+
+		public void Frames(int Count)
+		{
+			for (int i = 0; i < Count && !Ended; i++)
+			{
+				Player.Frame();
+			}
+		}
+
+		// A touch that begins at From in one frame, is held for the given frames and ends at To.
+		void Touch(Vector2 From, Vector2 To, int HeldFrames)
+		{
+			int Id = NextTouch++;
+			TouchScript.TouchManager.Touch(0, Id, From);
+			Frames(HeldFrames);
+			if (From.x != To.x || From.y != To.y)
+			{
+				TouchScript.TouchManager.Touch(1, Id, To);
+				Frames(1);
+			}
+			TouchScript.TouchManager.Touch(2, Id, To);
+			Frames(1);
+		}
+
+		/// <summary>
+		/// Background sprites, then every shown graphic in draw order (canvas sortingOrder, then
+		/// hierarchy), then every playing sound.
+		/// </summary>
+		public string Show()
+		{
+			StringBuilder B = new StringBuilder();
+			List<Component> Found = new List<Component>();
+			List<KeyValuePair<Canvas, StringBuilder>> Groups = new List<KeyValuePair<Canvas, StringBuilder>>();
+			foreach (Transform Root in Player.RootObjects)
+			{
+				Collect(Root, null, Found, Groups);
+			}
+			Camera Cam = (Camera)Found.Find(S => S is Camera);
+			B.AppendLine("screen fullscreen=" + UnityEngine.Screen.fullScreen + (Cam != null ? " camera=" + Cam.rect : string.Empty) + " time=" + F(UnityEngine.Time.time));
+			foreach (SpriteRenderer S in Found.OfType<SpriteRenderer>().OrderBy(S => S.sortingOrder))
+			{
+				B.AppendLine("background " + S.name + " sprite=" + Name(S.sprite) + " order=" + S.sortingOrder + " color=" + C(S.color) + " pos=" + V(S.transform.localPosition));
+			}
+			foreach (KeyValuePair<Canvas, StringBuilder> G in Groups.OrderBy(G => G.Key.sortingOrder))
+			{
+				if (G.Value.Length > 0)
+				{
+					B.AppendLine("canvas " + G.Key.name + " order=" + G.Key.sortingOrder);
+					B.Append(G.Value);
+				}
+			}
+			foreach (AudioSource A in Found.OfType<AudioSource>())
+			{
+				B.AppendLine("audio " + A.name + " clip=" + A.clip.name + " volume=" + F(A.volume) + " loop=" + A.loop);
+			}
+			return B.ToString();
+		}
+
+		// Found gathers the shown sprite renderers, cameras and playing sounds.
+		static void Collect(Transform T, StringBuilder Group, List<Component> Found, List<KeyValuePair<Canvas, StringBuilder>> Groups)
+		{
+			GameObject G = T.gameObject;
+			if (!G.activeInHierarchy)
+			{
+				return;
+			}
+			Canvas Own = G.GetComponent<Canvas>();
+			if (Own != null && Own.enabled)
+			{
+				Group = new StringBuilder();
+				Groups.Add(new KeyValuePair<Canvas, StringBuilder>(Own, Group));
+			}
+			Behaviour S = (Behaviour)G.GetComponent<SpriteRenderer>() ?? G.GetComponent<Camera>();
+			if (S != null && S.enabled)
+			{
+				Found.Add(S);
+			}
+			AudioSource A = G.GetComponent<AudioSource>();
+			if (A != null && A.isPlaying)
+			{
+				Found.Add(A);
+			}
+			Graphic Gr = G.GetComponent<Graphic>();
+			if (Gr != null && Gr.enabled && Group != null && Gr.rectTransform.sizeDelta.x * Gr.rectTransform.sizeDelta.y != 0)
+			{
+				Group.AppendLine("  " + Describe(Gr));
+			}
+			for (int i = 0; i < T.childCount; i++)
+			{
+				Collect(T.GetChild(i), Group, Found, Groups);
+			}
+		}
+
+		static string Describe(Graphic Gr)
+		{
+			CanvasRenderer R = Gr.GetComponent<CanvasRenderer>();
+			string What;
+			if (Gr is Text)
+			{
+				Text T = (Text)Gr;
+				What = "text " + Gr.name + " \"" + T.text.Replace("\n", "\\n") + "\" size=" + T.fontSize + " font=" + (T.font != null ? T.font.name : "none");
+			}
+			else if (Gr is RawImage)
+			{
+				EMTransition E = Gr.GetComponent<EMTransition>();
+				What = "rawimage " + Gr.name + " texture=" + (((RawImage)Gr).texture != null ? ((RawImage)Gr).texture.name : "none") + (E != null ? " wipe=" + F(E.Progress) : string.Empty);
+			}
+			else
+			{
+				What = "image " + Gr.name + " sprite=" + Name(((Image)Gr).sprite);
+			}
+			Button Btn = Gr.GetComponent<Button>();
+			Scrollbar Bar = Gr.GetComponent<Scrollbar>();
+			InputField Field = Gr.GetComponent<InputField>();
+			return What + " pos=" + V(Gr.rectTransform.anchoredPosition) + " size=" + V(Gr.rectTransform.sizeDelta)
+				+ " color=" + C(Gr.color) + " alpha=" + F(Gr.color.a * (R != null ? R.GetAlpha() : 1f))
+				+ (Btn != null ? (Btn.interactable && Btn.enabled ? " button" : " button(off)") : string.Empty)
+				+ (Bar != null ? " value=" + F(Bar.value) : string.Empty)
+				+ (Field != null ? " input=\"" + Field.text + "\"" : string.Empty);
+		}
+
+		static string Name(Sprite S)
+		{
+			return S == null ? "none" : (S.name != string.Empty ? S.name : (S.texture != null ? S.texture.name : "none"));
+		}
+
+		static string F(float X)
+		{
+			return X.ToString("0.###", CultureInfo.InvariantCulture);
+		}
+
+		static string V(Vector2 X)
+		{
+			return "(" + F(X.x) + "," + F(X.y) + ")";
+		}
+
+		static string C(Color X)
+		{
+			return "(" + F(X.r) + "," + F(X.g) + "," + F(X.b) + "," + F(X.a) + ")";
+		}
+	}
+}
