@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using StandIn;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -49,12 +50,109 @@ namespace Host
 				case "tap":
 					Touch(Centre, Centre, 1);
 					break;
+				case "swipe":
+					Vector2 Way = Arg == "up" ? new Vector2(0, 300) : Arg == "down" ? new Vector2(0, -300) : Arg == "left" ? new Vector2(-300, 0) : new Vector2(300, 0);
+					Touch(Centre, Centre + Way, 2);
+					break;
+				case "press":
+					Touch(Centre, Centre, (int)Math.Ceiling(1.05f / (Player.FrameTime * UnityEngine.Time.timeScale)));
+					break;
+				case "key":
+					UnityEngine.Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg));
+					Frames(2);
+					break;
+				case "wheel":
+					UnityEngine.Input.MoveAxis("Mouse ScrollWheel", Arg == "up" ? 1f : -1f);
+					Frames(1);
+					break;
+				case "hover":
+				case "leave":
+					Pointer(Find(Arg), Words[0] == "hover");
+					Frames(1);
+					break;
+				case "click":
+					Click(Find(Arg));
+					Frames(1);
+					break;
+				case "slide":
+					int Space = Arg.LastIndexOf(' ');
+					Find(Arg.Substring(0, Space)).GetComponent<Scrollbar>().value = float.Parse(Arg.Substring(Space + 1), CultureInfo.InvariantCulture);
+					Frames(1);
+					break;
+				case "type":
+					InputField Field = Active<InputField>(Player.RootObjects).First();
+					Field.text = Arg;
+					Field.onEndEdit.Invoke(Field.text);
+					Frames(1);
+					break;
 				case "show":
 					Out.Write(Show());
 					break;
 				default:
 					Console.Error.WriteLine("Unknown host command:" + Words[0]);
 					break;
+			}
+		}
+
+		// The active object of that name, as the pointer would find it.
+		static GameObject Find(string Name)
+		{
+			return Active<Transform>(Player.RootObjects).First(T => T.name == Name).gameObject;
+		}
+
+		static IEnumerable<T> Active<T>(IEnumerable<Transform> Level)
+		{
+			foreach (Transform Node in Level)
+			{
+				if (Node.gameObject.activeInHierarchy)
+				{
+					foreach (T C in Node.GetComponents<T>())
+					{
+						yield return C;
+					}
+					List<Transform> Children = new List<Transform>();
+					for (int i = 0; i < Node.childCount; i++)
+					{
+						Children.Add(Node.GetChild(i));
+					}
+					foreach (T C in Active<T>(Children))
+					{
+						yield return C;
+					}
+				}
+			}
+		}
+
+		static void Pointer(GameObject G, bool Enter)
+		{
+			foreach (MonoBehaviour M in G.GetComponents<MonoBehaviour>())
+			{
+				if (Enter && M is IPointerEnterHandler)
+				{
+					((IPointerEnterHandler)M).OnPointerEnter(new PointerEventData());
+				}
+				else if (!Enter && M is IPointerExitHandler)
+				{
+					((IPointerExitHandler)M).OnPointerExit(new PointerEventData());
+				}
+			}
+		}
+
+		// A click reaches only an enabled, interactable button whose canvas groups block raycasts.
+		static void Click(GameObject G)
+		{
+			Button B = G.GetComponent<Button>();
+			for (Transform T = G.transform; T != null; T = T.parent)
+			{
+				CanvasGroup Group = T.GetComponent<CanvasGroup>();
+				if (Group != null && !Group.blocksRaycasts)
+				{
+					return;
+				}
+			}
+			if (B != null && B.enabled && B.interactable)
+			{
+				B.onClick.Invoke();
 			}
 		}
 
@@ -108,7 +206,7 @@ namespace Host
 			B.AppendLine("screen fullscreen=" + UnityEngine.Screen.fullScreen + (Cam != null ? " camera=" + Cam.rect : string.Empty) + " time=" + F(UnityEngine.Time.time));
 			foreach (SpriteRenderer S in Found.OfType<SpriteRenderer>().OrderBy(S => S.sortingOrder))
 			{
-				B.AppendLine("background " + S.name + " sprite=" + Name(S.sprite) + " order=" + S.sortingOrder + " color=" + C(S.color) + " pos=" + V(S.transform.localPosition));
+				B.AppendLine("background " + S.name + " sprite=" + Name(S.sprite) + " order=" + S.sortingOrder + " color=" + C(S.color) + " pos=" + V(S.transform.localPosition) + " scale=" + V(S.transform.localScale));
 			}
 			foreach (KeyValuePair<Canvas, StringBuilder> G in Groups.OrderBy(G => G.Key.sortingOrder))
 			{
@@ -176,12 +274,14 @@ namespace Host
 			}
 			else
 			{
-				What = "image " + Gr.name + " sprite=" + Name(((Image)Gr).sprite);
+				What = "image " + Gr.name + " sprite=" + Name(((Image)Gr).overrideSprite ?? ((Image)Gr).sprite);
 			}
 			Button Btn = Gr.GetComponent<Button>();
 			Scrollbar Bar = Gr.GetComponent<Scrollbar>();
 			InputField Field = Gr.GetComponent<InputField>();
+			Vector3 Scale = Gr.rectTransform.localScale;
 			return What + " pos=" + V(Gr.rectTransform.anchoredPosition) + " size=" + V(Gr.rectTransform.sizeDelta)
+				+ (Scale.x != 1 || Scale.y != 1 ? " scale=" + V(Scale) : string.Empty)
 				+ " color=" + C(Gr.color) + " alpha=" + F(Gr.color.a * (R != null ? R.GetAlpha() : 1f))
 				+ (Btn != null ? (Btn.interactable && Btn.enabled ? " button" : " button(off)") : string.Empty)
 				+ (Bar != null ? " value=" + F(Bar.value) : string.Empty)

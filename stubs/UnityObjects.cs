@@ -161,6 +161,19 @@ namespace UnityEngine
 			return default(T);
 		}
 
+		public T[] GetComponents<T>()
+		{
+			List<T> Result = new List<T>();
+			foreach (Component C in Components)
+			{
+				if (C is T && !C.Dead)
+				{
+					Result.Add((T)(object)C);
+				}
+			}
+			return Result.ToArray();
+		}
+
 		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> Result = new List<T>();
@@ -211,6 +224,11 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return Owner.GetComponent<T>();
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return Owner.GetComponents<T>();
 		}
 
 		public T[] GetComponentsInChildren<T>()

@@ -3,6 +3,7 @@
 // events when the host clicks, slides or types. Nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
@@ -102,6 +103,8 @@ namespace UnityEngine.UI
 
 		public Sprite sprite;
 		public Type type;
+		// Shown instead of sprite while set, as a button's sprite swap does.
+		public Sprite overrideSprite;
 	}
 
 	public class RawImage : Graphic
@@ -123,16 +126,58 @@ namespace UnityEngine.UI
 		public Sprite pressedSprite { get; set; }
 	}
 
-	public class Selectable : MonoBehaviour
+	// Under the pointer, a sprite-swap selectable shows its highlighted sprite on its graphic.
+	public class Selectable : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 	{
 		public enum Transition
 		{
 			None, ColorTint, SpriteSwap, Animation
 		}
 
-		public bool interactable = true;
 		public Transition transition = Transition.ColorTint;
 		public SpriteState spriteState;
+		public Graphic targetGraphic;
+		bool Interactable = true;
+		bool Hovered;
+
+		public bool interactable
+		{
+			get { return Interactable; }
+			set
+			{
+				Interactable = value;
+				Swap();
+			}
+		}
+
+		void Awake()
+		{
+			if (targetGraphic == null)
+			{
+				targetGraphic = GetComponent<Graphic>();
+			}
+		}
+
+		public void OnPointerEnter(PointerEventData eventData)
+		{
+			Hovered = true;
+			Swap();
+		}
+
+		public void OnPointerExit(PointerEventData eventData)
+		{
+			Hovered = false;
+			Swap();
+		}
+
+		void Swap()
+		{
+			Image I = targetGraphic as Image;
+			if (I != null && transition == Transition.SpriteSwap)
+			{
+				I.overrideSprite = Hovered && Interactable ? spriteState.highlightedSprite : null;
+			}
+		}
 	}
 
 	public class Button : Selectable
