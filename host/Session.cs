@@ -242,11 +242,7 @@ namespace Host
 			{
 				Found.Add(S);
 			}
-			AudioSource A = G.GetComponent<AudioSource>();
-			if (A != null && A.isPlaying)
-			{
-				Found.Add(A);
-			}
+			Found.AddRange(G.GetComponents<AudioSource>().Where(A => A.isPlaying));
 			Graphic Gr = G.GetComponent<Graphic>();
 			if (Gr != null && Gr.enabled && Group != null && Gr.rectTransform.sizeDelta.x * Gr.rectTransform.sizeDelta.y != 0)
 			{

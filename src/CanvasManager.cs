@@ -1273,6 +1273,10 @@ public class CanvasManager : MonoBehaviour {
         UIB.ActualClickedImageFilename = ActualClickedImageFilename;
         UIB.ActualClickedSoundFilename = ActualClickedSoundFilename;
         UIB.ActualRolloverSoundFilename = ActualRolloverSoundFilename;
+        UIB.RolloverSound = NewObj.AddComponent<AudioSource>();
+        UIB.RolloverSound.clip = Resources.Load(ActualRolloverSoundFilename) as AudioClip;
+        UIB.ClickedSound = NewObj.AddComponent<AudioSource>();
+        UIB.ClickedSound.clip = Resources.Load(ActualClickedSoundFilename) as AudioClip;
 
         UIB.bSystem = System;
         UIB.ButtonType = BT;
