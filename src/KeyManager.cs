@@ -47,6 +47,7 @@ public class KeyManager : MonoBehaviour
 
         foreach (KeyManagerKey key in ToRemove)
         {
+            FireList.Remove(key);
         }
 
         ToRemove.Clear();
