@@ -41,8 +41,9 @@ namespace Host
 			ResourceManager Res = Add<ResourceManager>("ResourceManager", null);
 			Res.LoadedClips = new AudioClip[0];
 			Res.LoadedTextures = new Texture2D[0];
-			Add<KeyManager>("KeyManager", null);
+			// Gestures are made before KeyManager polls them, and both update before the script does.
 			Add<TouchInputManager>("TouchInputManager", null);
+			Add<KeyManager>("KeyManager", null);
 			Add<SnapshotManager>("SnapshotManager", null);
 			TextFont Arial = Fonts(Folder);
 			ImageManager Images = Add<ImageManager>("ImageManager", null);
