@@ -53,11 +53,11 @@ public class TextConnectGSC : GameScriptCommand
 		
 		if(GameScriptManager.Instance.SkipMode)
 		{
-			InGamePanel.Instance.AddTextInstant(Dialogue);
+			InGamePanel.Instance.AddTextInstant(ProcessVariableNamesInString(Dialogue));
 		}
 		else
 		{
-			TweenController = InGamePanel.Instance.AddText(Dialogue, Completed);
+			TweenController = InGamePanel.Instance.AddText(ProcessVariableNamesInString(Dialogue), Completed);
 		}		
 	}
 	
