@@ -53,10 +53,8 @@ public class HelpPanel : MonoBehaviour
 		int i = 0;
 		foreach (Image I in Images)
 		{
-			// Only the first image ends the fade with Disable, so after a fade out everything is
-			// switched off once; after a fade in Disable would also fire, so Open relies on this
-			// only for closing.
-			if (i == 0) 
+			// Only the first image ends the fade out with Disable, so everything is switched off once.
+			if (i == 0 && !bIn) 
 			{
 				I.DOColor (C, FadeDuration).SetEase (Ease.Linear).OnComplete (Disable);
 			} else 

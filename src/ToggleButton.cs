@@ -79,13 +79,11 @@ public class ToggleButton : MonoBehaviour
         }
 	}
 
-	/// <summary>
-	/// Swaps the visuals only; bHighlighted is never updated, so later SetActive and Fade calls
-	/// still act on the state set before Wake.
-	/// </summary>
 	public void Click()
 	{
+		bHighlighted = true;
 		Highlight.enabled = true;
+		Highlight.color = Color.white;
 		MyImage.enabled = false;
 		MyButton.enabled = false;
 		// Partner must be assigned; a clicked toggle switches its partner back to clickable.
@@ -94,8 +92,10 @@ public class ToggleButton : MonoBehaviour
 
 	public void PartnerClick()
 	{
+		bHighlighted = false;
 		Highlight.enabled = false;
 		MyImage.enabled = true;
+		MyImage.color = Color.white;
 		MyButton.enabled = true;
 	}
 }
