@@ -14,7 +14,7 @@ namespace Host
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			string Folder = null;
-			string Scene = "Game";
+			string Scene = "Splash";
 			string Data = null;
 			for (int i = 0; i < Args.Length; i++)
 			{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using StandIn;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 
@@ -19,6 +20,12 @@ namespace Host
 			Player.BeginLoad();
 			switch (Name)
 			{
+				case "Splash":
+					Splash();
+					break;
+				case "Menu":
+					Menu();
+					break;
 				case "Game":
 					Game(GameFolder);
 					break;
@@ -29,13 +36,109 @@ namespace Host
 			Player.EndLoad();
 		}
 
-		static void Game(string Folder)
+		static void Splash()
+		{
+			Node("Main Camera", null).AddComponent<Camera>();
+			Transform UI = Add<Canvas>("Canvas", null).transform;
+			Art("Splash", UI, 0, 0, 1280, 720).gameObject.AddComponent<FadeAndLoad>().LevelToLoad = "Menu";
+		}
+
+		static void Menu()
 		{
 			Add<VariableManager>("VariableManager", null);
-			if (GameOptionsManager.Instance == null)
+			Add<GameOptionsManager>("GameOptionsManager", null);
+			AudioManager Audio = Add<AudioManager>("AudioManager", null);
+			Audio.SFXParent = Node("Sounds", Audio.transform).transform;
+			Node("Main Camera", null).AddComponent<Camera>();
+			Transform UI = Add<Canvas>("Canvas", null).transform;
+
+			MenuPanel Menu = Add<MenuPanel>("MenuPanel", UI);
+			Transform M = Menu.transform;
+			Menu.Background = Art("MenuBackground", M, 0, 0, 1280, 720);
+			Menu.Lucy = Art("Character", M, 300, 0, 600, 720);
+			Menu.TheEternity = Art("Title", M, -300, 220, 560, 160);
+			Menu.StartGameButtonImage = Art("StartButton", M, -400, 60, 300, 60);
+			Menu.StartGameButton = Wire(Menu.StartGameButtonImage, Menu.StartGame);
+			Menu.LoadGameButtonImage = Art("LoadButton", M, -400, -10, 300, 60);
+			Menu.LoadGameButton = Wire(Menu.LoadGameButtonImage, Menu.OpenLoadPanel);
+			Menu.OptionsButtonImage = Art("OptionsButton", M, -400, -80, 300, 60);
+			Menu.OptionsButton = Wire(Menu.OptionsButtonImage, Menu.OpenOptionsPanel);
+			Menu.ExtrasButtonImage = Art("ExtrasButton", M, -400, -150, 300, 60);
+			Menu.ExtrasButton = Wire(Menu.ExtrasButtonImage, null);
+			Menu.ExitButtonImage = Art("ExitButton", M, -400, -220, 300, 60);
+			Menu.ExitButton = Wire(Menu.ExitButtonImage, null);
+			Menu.HelpButtonImage = Art("HelpButton", M, 580, 300, 80, 80);
+			Menu.HelpButton = Wire(Menu.HelpButtonImage, Menu.OpenHelpPanel);
+			Menu.Images = new[] { Menu.Background, Menu.Lucy, Menu.TheEternity, Menu.StartGameButtonImage, Menu.LoadGameButtonImage, Menu.OptionsButtonImage, Menu.ExtrasButtonImage, Menu.ExitButtonImage, Menu.HelpButtonImage };
+			Menu.Buttons = new[] { Menu.StartGameButton, Menu.LoadGameButton, Menu.OptionsButton, Menu.ExtrasButton, Menu.ExitButton, Menu.HelpButton };
+
+			// The panel's own full-screen image comes first: OptionsPanel never fades its first image in.
+			OptionsPanel Options = Add<OptionsPanel>("OptionsPanel", UI);
+			Transform O = Options.transform;
+			Options.Menu = Menu;
+			Menu.Options = Options;
+			List<Image> Shown = new List<Image> { Place(O.gameObject.AddComponent<Image>(), 0, 0, 1280, 720).GetComponent<Image>(), Art("OptionsBackground", O, 0, 0, 1000, 640) };
+			Options.TextSpeedScroller = Slider("TextSpeedSlider", O, 220, Shown);
+			Options.BGMScroller = Slider("BGMSlider", O, 150, Shown);
+			Options.SFXScroller = Slider("SFXSlider", O, 80, Shown);
+			Options.VoiceScroller = Slider("VoiceSlider", O, 10, Shown);
+			Options.TextWindowScroller = Slider("TextWindowSlider", O, -60, Shown);
+			Shown.Add(Art("OptionsBackButton", O, 400, -260, 160, 60));
+			Options.BackButton = Wire(Shown[Shown.Count - 1], Options.Close);
+			Options.Images = Shown.ToArray();
+			Options.JapaneseToggleButton = Toggle("JapaneseToggle", O, -100, -140);
+			Options.KoreanToggleButton = Toggle("KoreanToggle", O, 100, -140);
+			Options.FullscreenOnToggleButton = Toggle("FullscreenOnToggle", O, -100, -210);
+			Options.FullscreenOffToggleButton = Toggle("FullscreenOffToggle", O, 100, -210);
+			Options.JapaneseToggleButton.Partner = Options.KoreanToggleButton;
+			Options.KoreanToggleButton.Partner = Options.JapaneseToggleButton;
+			Options.FullscreenOnToggleButton.Partner = Options.FullscreenOffToggleButton;
+			Options.FullscreenOffToggleButton.Partner = Options.FullscreenOnToggleButton;
+			Options.ToggleButtons = new[] { Options.JapaneseToggleButton, Options.KoreanToggleButton, Options.FullscreenOnToggleButton, Options.FullscreenOffToggleButton };
+
+			LoadSavePanel LoadSave = Add<LoadSavePanel>("LoadSavePanel", UI);
+			Transform L = LoadSave.transform;
+			LoadSave.Menu = Menu;
+			Menu.LoadSave = LoadSave;
+			LoadSave.BG1 = Art("LoadSaveBackground1", L, 0, 0, 1280, 720);
+			LoadSave.BG2 = Art("LoadSaveBackground2", L, 0, 290, 1280, 140);
+			LoadSave.BG3 = Art("LoadSaveBackground3", L, 0, -20, 1100, 460);
+			LoadSave.BG4 = Art("LoadSaveBackground4", L, 0, -300, 1280, 120);
+			LoadSave.LoadLogo = Art("LoadLogo", L, -400, 290, 300, 100);
+			LoadSave.SaveLogo = Art("SaveLogo", L, -400, 290, 300, 100);
+			LoadSave.Slots = new LoadSaveSlot[6];
+			for (int i = 0; i < LoadSave.Slots.Length; i++)
 			{
-				Add<GameOptionsManager>("GameOptionsManager", null);
+				Image Slot = Art("LoadSaveSlot" + (i + 1), L, i % 2 == 0 ? -270 : 270, 130 - 150 * (i / 2), 500, 130);
+				LoadSaveSlot S = LoadSave.Slots[i] = Slot.gameObject.AddComponent<LoadSaveSlot>();
+				S.MyImage = Slot;
+				S.MyButton = Wire(Slot, null);
+				S.DateLabel = Label("Date", Slot.transform, 40, 30, 380, 40);
+				S.ChapterLabel = Label("Chapter", Slot.transform, 40, -30, 380, 40);
 			}
+			LoadSave.PageLabel = Label("PageLabel", L, 0, -300, 160, 50);
+			LoadSave.PageLeftButtonImage = Art("PageLeftButton", L, -160, -300, 80, 60);
+			LoadSave.PageLeftButton = Wire(LoadSave.PageLeftButtonImage, LoadSave.PreviousPage);
+			LoadSave.PageRightButtonImage = Art("PageRightButton", L, 160, -300, 80, 60);
+			LoadSave.PageRightButton = Wire(LoadSave.PageRightButtonImage, LoadSave.NextPage);
+			LoadSave.BackButtonImage = Art("LoadSaveBackButton", L, 500, -300, 160, 60);
+			LoadSave.BackButton = Wire(LoadSave.BackButtonImage, LoadSave.Close);
+
+			HelpPanel Help = Add<HelpPanel>("HelpPanel", UI);
+			Help.Menu = Menu;
+			Menu.Help = Help;
+			Help.Images = new[] { Art("HelpBackground", Help.transform, 0, 0, 1000, 640), Art("HelpContents", Help.transform, 0, 40, 900, 460), Art("HelpBackButton", Help.transform, 400, -260, 160, 60) };
+			Help.Buttons = new[] { Wire(Help.Images[2], Help.Close) };
+
+			Menu.Lucy2 = Art("StartSequence", UI, 0, 0, 1280, 720);
+		}
+
+		static void Game(string Folder)
+		{
+			// The scene holds its own GameOptionsManager, whose Load hands Config.xml's globals to this
+			// scene's VariableManager; one from the Menu lives on beside it.
+			Add<VariableManager>("VariableManager", null);
+			Add<GameOptionsManager>("GameOptionsManager", null);
 			AudioManager Audio = Add<AudioManager>("AudioManager", null);
 			Audio.SFXParent = Node("Sounds", Audio.transform).transform;
 			ResourceManager Res = Add<ResourceManager>("ResourceManager", null);
@@ -153,6 +256,53 @@ namespace Host
 				Arial = Name == "Arial" ? F : Arial;
 			}
 			return Arial;
+		}
+
+		// A blank placeholder image: its sprite is made in code and named after the object.
+		static Image Art(string Name, Transform Parent, float X, float Y, float W, float H)
+		{
+			Image I = Add<Image>(Name, Parent);
+			Texture2D Blank = new Texture2D((int)W, (int)H);
+			Blank.name = Name;
+			I.sprite = Sprite.Create(Blank, new Rect(0, 0, W, H), new Vector2(0.5f, 0.5f));
+			Place(I, X, Y, W, H);
+			return I;
+		}
+
+		// A button on the image, its click wired to the method the code offers, if any.
+		static Button Wire(Image I, UnityAction Call)
+		{
+			Button B = I.gameObject.AddComponent<Button>();
+			if (Call != null)
+			{
+				B.onClick.AddListener(Call);
+			}
+			return B;
+		}
+
+		static Text Label(string Name, Transform Parent, float X, float Y, float W, float H)
+		{
+			Text T = Add<Text>(Name, Parent);
+			T.font = new Font("Arial");
+			Place(T, X, Y, W, H);
+			return T;
+		}
+
+		static Scrollbar Slider(string Name, Transform Parent, float Y, List<Image> Images)
+		{
+			Image I = Art(Name, Parent, 150, Y, 500, 40);
+			Images.Add(I);
+			return I.gameObject.AddComponent<Scrollbar>();
+		}
+
+		// One half of a toggle pair: its image and button, and its highlight at the same place.
+		static ToggleButton Toggle(string Name, Transform Parent, float X, float Y)
+		{
+			Image I = Art(Name, Parent, X, Y, 160, 50);
+			ToggleButton T = I.gameObject.AddComponent<ToggleButton>();
+			T.Highlight = Art(Name + "Highlight", Parent, X, Y, 160, 50);
+			Wire(I, T.Click);
+			return T;
 		}
 
 		static GameObject Node(string Name, Transform Parent)
