@@ -1139,14 +1139,12 @@ public class CanvasManager : MonoBehaviour {
         UIButton B;
         var BNameList = new List<string>();
 
-        // Every button is marked Destroyed, even system buttons that are kept when
-        // bRemoveSystemButtonsToo is false. RemoveButton(UIButton) then skips those kept buttons.
         foreach(var K in ButtonMap.Keys) {
             B = ButtonMap[K];
-            B.Destroyed = true;
 
             // System buttons stay unless bRemoveSystemButtonsToo is true.
             if((!B.bSystem) || (bRemoveSystemButtonsToo)) {
+                B.Destroyed = true;
                 BNameList.Add(K);
             }
         }
