@@ -141,10 +141,11 @@ public class ButtonGSC : GameScriptCommand
     {
         bDone = false;
 
-        // Both coordinates at -999 finish the command at once without loading any asset.
+        // Both coordinates at -999 remove the button at once without loading any asset.
         if (XCoord == -999 && YCoord == -999)
         {
             bDone = true;
+            CanvasManager.Instance.RemoveButton(ButtonName);
         }
         else
         {
