@@ -36,7 +36,20 @@ namespace Host
 			get { return Player.QuitRequested; }
 		}
 
+		// What the game throws while a command reaches it is reported, as the engine reports it.
 		public void Run(string Line)
+		{
+			try
+			{
+				Command(Line);
+			}
+			catch (Exception E)
+			{
+				Player.Report(E);
+			}
+		}
+
+		void Command(string Line)
 		{
 			string[] Words = Line.Trim().Split(new[] { ' ' }, 2);
 			string Arg = Words.Length > 1 ? Words[1] : string.Empty;
@@ -97,7 +110,12 @@ namespace Host
 		// The active object of that name, as the pointer would find it.
 		static GameObject Find(string Name)
 		{
-			return Active<Transform>(Player.RootObjects).First(T => T.name == Name).gameObject;
+			Transform Found = Active<Transform>(Player.RootObjects).FirstOrDefault(T => T.name == Name);
+			if (Found == null)
+			{
+				throw new ArgumentException("No active object named " + Name);
+			}
+			return Found.gameObject;
 		}
 
 		static IEnumerable<T> Active<T>(IEnumerable<Transform> Level)

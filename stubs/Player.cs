@@ -169,7 +169,7 @@ namespace StandIn
 			}
 		}
 
-		internal static void Report(Exception E)
+		public static void Report(Exception E)
 		{
 			Exceptions++;
 			Console.Error.WriteLine("Exception: " + E);
