@@ -130,6 +130,7 @@ public class GameScriptManager : MonoBehaviour {
             SSE.ScriptName = E.Reader.name;
             SSE.CommandLineNumber = E.Command.LineNumber;
             SSE.WasInterrupted = E.WasInterrupted;
+            Snapshot.Stack.Add(SSE);
         }
 
         Snapshot.Backlog = new List<BacklogEntry>(Backlog);
@@ -150,6 +151,7 @@ public class GameScriptManager : MonoBehaviour {
                 GameScriptCommand CMD = R.JumpToLineNumber(E.CommandLineNumber);
                 bool WasInt = E.WasInterrupted;
                 GameScriptStackEntry GSCStackEntry = new GameScriptStackEntry(R, CMD, WasInt);
+                GameScriptStack.Add(GSCStackEntry);
             }
         }
 
