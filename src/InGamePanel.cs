@@ -22,7 +22,7 @@ public class InGamePanel : MonoBehaviour
     protected string TextBoxSkinFilename;
     protected Color cTextShadowColor;
     protected Color TextLabelColor = Color.white;
-    protected float fTextSpacing;
+    protected float fTextSpacing = 1f;
     protected int iTextShadowMode;
     protected Color cTextColor;
     protected int iTextSize;
@@ -83,9 +83,7 @@ public class InGamePanel : MonoBehaviour
         TextBoxLabel.rectTransform.anchoredPosition = IGPS.TextBoxLabelAnchorPos;
         TextBoxLabel.rectTransform.sizeDelta = IGPS.TextBoxLabelSizeDelta;
         TextBoxLabelAlpha = IGPS.TextBoxLabelAlpha;
-        // Spacing is rebuilt from the stored ratio truncated to int, so a restored spacing can
-        // differ from the saved one.
-        SetTextSpacing((int)IGPS.TextBoxLabelTextSpacing);
+        TextBoxLabel.lineSpacing = fTextSpacing = IGPS.TextBoxLabelTextSpacing;
         SetTextShadow(IGPS.TextBoxLabelShadowMode);
         cTextColor = IGPS.TextColor;
     }

@@ -73,9 +73,7 @@ public class InGamePanelSnapshot : SnapshotBase
 		// current culture. A file saved under one decimal separator may fail to parse under
 		// another.
 		Snapshot.TextBoxLabelAlpha = float.Parse (GUINode.Attributes ["TextBoxLabelAlpha"].InnerText);
-		// Spacing is parsed as an int even though the field is a float, so a fractional value
-		// written by ToString, such as "1.5", makes this throw.
-		Snapshot.TextBoxLabelTextSpacing = int.Parse (GUINode.Attributes ["TextBoxLabelTextSpacing"].InnerText);
+		Snapshot.TextBoxLabelTextSpacing = float.Parse (GUINode.Attributes ["TextBoxLabelTextSpacing"].InnerText);
 		Snapshot.TextBoxLabelShadowMode = int.Parse (GUINode.Attributes ["TextBoxLabelShadowMode"].InnerText);
 		Snapshot.TextBoxLabelContent = GUINode.Attributes ["TextBoxLabelContent"].InnerText;
 
