@@ -100,7 +100,7 @@ public class InGamePanel : MonoBehaviour
             TextBoxColor = TextBoxImageItem.MyImage.color,
             TextShadowColor = TextShadowColor,
             TextLabelColor = TextLabelColor,
-            TextLabelSize = (int)(TextSize / TextSizeFactor),
+            TextLabelSize = (int)System.Math.Ceiling(TextSize / TextSizeFactor),
             TextLabelFont = CurrentTextFont.name,
             TextBoxLabelAnchorPos = TextBoxLabel.rectTransform.anchoredPosition,
             TextBoxLabelSizeDelta = TextBoxLabel.rectTransform.sizeDelta,
