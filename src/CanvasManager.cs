@@ -754,10 +754,10 @@ public class CanvasManager : MonoBehaviour {
             Label.Label.color = new Color((float)(R/255.00f), (float)(G/255.00f), (float)(B/255.00f), (float)(A/255.00f));
         }
     
-        // FontSize and the Text's fontSize both start at 20 here. SetLabelProperties later lets
-        // them differ.
-        Label.FontSize = 20;
-        Label.Label.fontSize = Label.FontSize;
+        // FontSize is the requested size, drawn at 5/6 of it as in SetLabelProperties, so a
+        // restored label is drawn at 20 again.
+        Label.FontSize = 24;
+        Label.Label.fontSize = 20;
     
         Label.Bold = false;
 
