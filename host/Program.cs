@@ -4,7 +4,7 @@ using System.Globalization;
 namespace Host
 {
 	/// <summary>
-	/// dotnet run --project host -- GAMEFOLDER [--scene Splash|Menu|Game] [--data DIR]
+	/// dotnet run --project host -- GAMEFOLDER [--scene Splash|Menu|Game] [--data DIR] [--screen WxH]
 	/// Reads one host command a line from standard input until its end or until the game quits.
 	/// </summary>
 	public static class Program
@@ -26,6 +26,12 @@ namespace Host
 				{
 					Data = Args[++i];
 				}
+				else if (Args[i] == "--screen" && i + 1 < Args.Length)
+				{
+					string[] Size = Args[++i].Split('x');
+					UnityEngine.Screen.width = int.Parse(Size[0]);
+					UnityEngine.Screen.height = int.Parse(Size[1]);
+				}
 				else
 				{
 					Folder = Args[i];
@@ -33,7 +39,7 @@ namespace Host
 			}
 			if (Folder == null)
 			{
-				Console.Error.WriteLine("usage: host GAMEFOLDER [--scene Splash|Menu|Game] [--data DIR]");
+				Console.Error.WriteLine("usage: host GAMEFOLDER [--scene Splash|Menu|Game] [--data DIR] [--screen WxH]");
 				return 2;
 			}
 			Session Run = new Session(Folder, Scene, Data, Console.Out);

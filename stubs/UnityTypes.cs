@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's value types and static services (vectors, colours, Time, Input,
-// Application, Screen, Debug), with only the members this project calls. Input is fed by the host.
+// Application, Screen, Debug), with only the members this project calls. Input and the
+// screen size are set by the host.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -349,15 +350,9 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width
-		{
-			get { return 1280; }
-		}
-
-		public static int height
-		{
-			get { return 720; }
-		}
+		// 1280x720 unless the host sets another size.
+		public static int width { get; set; } = 1280;
+		public static int height { get; set; } = 720;
 
 		public static bool fullScreen { get; set; }
 		public static ScreenOrientation orientation { get; set; }
