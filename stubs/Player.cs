@@ -58,6 +58,7 @@ namespace StandIn
 			SceneRequested = null;
 			Exceptions = 0;
 			Time.Reset();
+			Screen.fullScreen = false;
 			Input.Reset();
 			AudioSource.Playing.Clear();
 			Resources.Index = null;
