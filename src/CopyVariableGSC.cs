@@ -31,9 +31,7 @@ public class CopyVariableGSC : GameScriptCommand
         string ProcessedVariableName1 = ProcessVariableNamesInString(VariableName1);
         string ProcessedVariableName2 = ProcessVariableNamesInString(VariableName2);
 
-        // The source is looked up with bGlobal1, and bGlobal2 is never read. Both scope flags
-        // follow the destination's scope.
-        Variable V = VariableManager.Instance.GetVariable(ProcessedVariableName2, bGlobal1);
+        Variable V = VariableManager.Instance.GetVariable(ProcessedVariableName2, bGlobal2);
 
         if (V.IsString())
         {
