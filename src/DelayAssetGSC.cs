@@ -20,7 +20,7 @@ public class DelayAssetGSC : GameScriptCommand
     {
         bool bAssetExists = CanvasManager.Instance.AssetExists(AssetName);
 
-        return !bAssetExists;
+        return bAssetExists;
     }
 
     protected override void Finish()
