@@ -33,6 +33,9 @@ public class GameScriptReader : MonoBehaviour
  /// relies on this.
  /// </summary>
  protected int CommandLineNumber;
+ // What the last Pop returned. Past the last command GetCurrentCommand has no next command to
+ // follow back, and returns this.
+ protected GameScriptCommand PoppedCommand;
  
  void Awake()
  {
@@ -1227,7 +1230,7 @@ public class GameScriptReader : MonoBehaviour
    return CommandList[CommandList[CommandLineNumber].PreviousCommandLineNumber];
   }
 
-  return null;
+  return PoppedCommand;
  }
 
  public GameScriptCommand Pop()
@@ -1239,10 +1242,12 @@ public class GameScriptReader : MonoBehaviour
   if(CommandList.TryGetValue(CommandLineNumber, out Command))
   {
    CommandLineNumber = Command.NextCommandLineNumber;
+   PoppedCommand = Command;
    
    return Command;
   }
 
+  PoppedCommand = null;
   return null;
  }
 }
