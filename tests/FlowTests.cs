@@ -89,9 +89,11 @@ namespace Tests
 			using (TestGame G = new TestGame("variable ls = \"loc\"", "variable $gs = \"glob\"", "variable li = 11", "variable $gi = 22", "localvariable lv = \"lv\"",
 				"copyvariable a ls", "copyvariable $b ls", "copyvariable c $gs", "copyvariable $d $gs",
 				"copyvariable e li", "copyvariable $f li", "copyvariable g $gi", "copyvariable $h $gi",
-				"label v 0 0 255 255 255 255 {{a}}{{$b}}{{c}}{{d}}{{lv}}", "hold").Start())
+				"label v 0 0 255 255 255 255 {{a}}{{$b}}{{c}}{{d}}{{lv}}", "variable idx = \"2\"", "variable slot{{idx}} = \"two\"", "label w{{idx}} 0 0 255 255 255 255 {{slot2}}{{%page}}{{%slotdate3}}", "hold").Start())
 			{
-				Assert.Equal("loclocglobgloblv", Labels(G.Do("wait 0.1", "show")));
+				string Screen = G.Do("wait 0.1", "show");
+				Assert.Equal("loclocglobgloblv,two1-", Labels(Screen));
+				Assert.Contains("text w2 ", Screen);
 				Assert.Equal(0, Player.Exceptions);
 				Assert.Equal("loc", ((VariableString)VariableManager.Instance.GetVariable("b", true)).Value);
 				Assert.Equal("glob", ((VariableString)VariableManager.Instance.GetVariable("c", false)).Value);
