@@ -11,7 +11,8 @@ public class TriggerVariableGSC : GameScriptCommand
 	
 	public TriggerVariableGSC(string VName, string SName, string BName)
 	{
-		VariableName = VName;
+		// Variables are kept by their bare name, so a $ global's trigger is too.
+		VariableName = VName.StartsWith("$") ? VName.Substring(1) : VName;
 		ScriptName = SName;
 		BookmarkName = BName;
 	}

@@ -111,10 +111,12 @@ namespace Tests
 		public void J14_TriggerVariableJumpsWhenTheVariableIsNextSet()
 		{
 			using (TestGame G = new TestGame("triggervariable x other.txt hit1", L("s1"), "variable x = 1", L("bad1"), "bookmark back1",
-				"variable y = 2", "triggervariable y other.txt hit2", "variable y = 3", L("bad2"), "bookmark back2", "hold")
-				.Script("other.txt", "bookmark hit1", L("h1"), "jump start.txt back1", "bookmark hit2", L("h2"), "jump start.txt back2").Start())
+				"variable y = 2", "triggervariable y other.txt hit2", "variable y = 3", L("bad2"), "bookmark back2",
+				"triggervariable $g other.txt hit3", "variable $g = 5", L("bad3"), "bookmark back3", "hold")
+				.Script("other.txt", "bookmark hit1", L("h1"), "jump start.txt back1", "bookmark hit2", L("h2"), "jump start.txt back2",
+					"bookmark hit3", L("h3"), "jump start.txt back3").Start())
 			{
-				Assert.Equal("h1,h2,s1", Labels(G.Do("wait 0.1", "show")));
+				Assert.Equal("h1,h2,h3,s1", Labels(G.Do("wait 0.1", "show")));
 				Assert.Equal(3, VariableManager.Instance.GetIntValue("y"));
 			}
 		}
