@@ -128,11 +128,11 @@ namespace Tests
 		[Fact]
 		public void GlobalsInConfigReachTheGameSceneFromTheMenu()
 		{
-			using (TestGame G = new TestGame("variable $other = 1", "hold"))
+			using (TestGame G = new TestGame("variable $count = 5", "hold").Start())
 			{
-				Directory.CreateDirectory(Path.Combine(G.Folder, "SaveData"));
-				File.WriteAllText(Path.Combine(G.Folder, "SaveData", "Config.xml"), "<LucyConfig Fullscreen=\"False\" BGMVolume=\"0.3\" SFXVolume=\"0.5\" VoiceVolume=\"0.87\" TextSpeed=\"0.87\" TextWindow=\"1\" VoiceLanguage=\"Japanese\"><GlobalVariables><IntVariables><GlobalInt Name=\"count\" CurrentValue=\"5\" Global=\"True\" /></IntVariables><StringVariables /></GlobalVariables></LucyConfig>");
-				G.Start("Menu").Do("wait 1", "click StartButton", "wait 7");
+				G.Do("wait 0.2");
+				GameOptionsManager.Instance.BGMVolume = 0.3f;
+				G.Script("start.txt", "variable $other = 1", "hold").Start("Menu").Do("wait 1", "click StartButton", "wait 7");
 				Assert.Equal(5, VariableManager.Instance.GetIntValue("count"));
 				string Config = File.ReadAllText(Path.Combine(G.Folder, "SaveData", "Config.xml"));
 				Assert.Contains("Name=\"count\" CurrentValue=\"5\"", Config);
