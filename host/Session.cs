@@ -93,7 +93,7 @@ namespace Host
 					Frames(1);
 					break;
 				case "type":
-					InputField Field = Active<InputField>(Player.RootObjects).First();
+					InputField Field = Active<InputField>().First();
 					Field.text = Arg;
 					Field.onEndEdit.Invoke(Field.text);
 					Frames(1);
@@ -110,7 +110,7 @@ namespace Host
 		// The active object of that name, as the pointer would find it.
 		static GameObject Find(string Name)
 		{
-			Transform Found = Active<Transform>(Player.RootObjects).FirstOrDefault(T => T.name == Name);
+			Transform Found = Active<Transform>().FirstOrDefault(T => T.name == Name);
 			if (Found == null)
 			{
 				throw new ArgumentException("No active object named " + Name);
@@ -118,27 +118,10 @@ namespace Host
 			return Found.gameObject;
 		}
 
-		static IEnumerable<T> Active<T>(IEnumerable<Transform> Level)
+		// Components on active objects, in hierarchy order.
+		static IEnumerable<T> Active<T>()
 		{
-			foreach (Transform Node in Level)
-			{
-				if (Node.gameObject.activeInHierarchy)
-				{
-					foreach (T C in Node.GetComponents<T>())
-					{
-						yield return C;
-					}
-					List<Transform> Children = new List<Transform>();
-					for (int i = 0; i < Node.childCount; i++)
-					{
-						Children.Add(Node.GetChild(i));
-					}
-					foreach (T C in Active<T>(Children))
-					{
-						yield return C;
-					}
-				}
-			}
+			return Player.RootObjects.SelectMany(Root => Root.GetComponentsInChildren<T>());
 		}
 
 		static void Pointer(GameObject G, bool Enter)
