@@ -455,6 +455,7 @@ public class AudioManager : MonoBehaviour
 			if (Duration < 0.01f)
 			{
 				Complete();
+				return null;
 			}
 			else
 			{

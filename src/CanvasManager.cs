@@ -1077,12 +1077,12 @@ public class CanvasManager : MonoBehaviour {
         Item.MyImage = NewObj.AddComponent<Image>();
     
         
-        // An invisible image waits in the pending list unless DoNotMakeOpaque is set. With it set,
-        // the image stays transparent until a FadeIn or Transparency call.
+        // An invisible image with a texture waits in the pending list unless DoNotMakeOpaque is set.
+        // With it set, the image stays transparent until a FadeIn or Transparency call.
         if(CreateInvisible) {
             Item.MyImage.color = new Color(1,1,1,0);
             
-            if(!DoNotMakeOpaque) {
+            if(!DoNotMakeOpaque && T != null) {
                 NewlyCreatedCGList.Add(Item);
             }
         }

@@ -285,8 +285,16 @@ public abstract class GameScriptCommand
                 VariableValue = VariableValue.Substring(1);
             }
 
-            // maybe it is a literal, otherwise its a variable
-            VariableValue = VariableManager.Instance.GetStringValue(VariableValue, VState);
+            // maybe it is a literal, otherwise its a variable; an int shows its value
+            Variable Var = VariableManager.Instance.GetVariable(VariableValue, VState, true) ?? VariableManager.Instance.GetVariable(VariableValue, VState, false);
+            if (Var != null && Var.IsInt())
+            {
+                VariableValue = ((VariableInt)Var).Value.ToString();
+            }
+            else
+            {
+                VariableValue = VariableManager.Instance.GetStringValue(VariableValue, VState);
+            }
 
             RetVal = FirstPart + VariableValue + LastPart;
         }

@@ -385,6 +385,7 @@ public class ImageManager : MonoBehaviour
             if (Duration < 0.01f)
             {
                 Complete();
+                return null;
             }
             else
             {

@@ -456,8 +456,14 @@ public class ThreadManagerGSC : GameScriptCommand
 						}
 						else
 						{
+							GameScriptCommand FinishedGSC = CurrentGSC;
 							CurrentGSC.DoFinish();
 							
+							// A script call has begun its file's first command already.
+							if(CurrentGSC != FinishedGSC)
+							{
+								continue;
+							}
 							CurrentGSC = CurrentScript.Pop();
 							
 							if(CurrentGSC != null)

@@ -56,7 +56,7 @@ public abstract class Variable
 	/// <param name="RTD">R.</param>
 	public void CheckTriggers(VariableGSC.ReceiveTriggerDelegate RTD)
 	{
-		if (Trigger != null)
+		if (Trigger != null && RTD != null)
 		{
 			RTD(Trigger.ScriptName, Trigger.BookmarkName);
 		}

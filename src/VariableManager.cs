@@ -374,7 +374,7 @@ public class VariableManager : MonoBehaviour
 		}
 
 		Variable Var;
-		if (CurrentState.VariableMap.TryGetValue(VarName, out Var))
+		if (CurrentState.VariableMap.TryGetValue(VarName, out Var) || CurrentState.GlobalVariableMap.TryGetValue(VarName, out Var))
 		{
 			Var.AddTrigger(VarName, TriggerName, BookmarkName);
 		}

@@ -122,6 +122,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ATriggerOnAGlobalThatExistsFires()
+		{
+			using (TestGame G = new TestGame("variable $g2 = 1", "triggervariable $g2 start.txt fired", "variable $g2 = 2", L("nofire"), "hold", "bookmark fired", L("fired"), "hold").Start())
+			{
+				Assert.Equal("fired", Labels(G.Do("wait 0.1", "show")));
+			}
+		}
+
+		[Fact]
 		public void J15_ThreadsRunBesideTheMainScript()
 		{
 			using (TestGame G = new TestGame(L("m0"), "thread A", "delay 300", L("a"), "thread", "thread B", "delay 600", "jump done", "thread", "threadbegin",
@@ -130,6 +139,17 @@ namespace Tests
 				Assert.Equal("m0,m1", Labels(G.Do("wait 0.1", "show")));
 				Assert.Equal("a,m0,m1", Labels(G.Do("wait 0.3", "show")));
 				Assert.Equal("a,jumped,m0,m1", Labels(G.Do("wait 0.3", "show")));
+			}
+		}
+
+		[Fact]
+		public void AScriptCallInAThreadBlockRunsTheFilesFirstCommand()
+		{
+			using (TestGame G = new TestGame("thread A", "delay 900", L("a"), "thread", "threadbegin", L("m"), "script sub.txt", L("back"), "hold")
+				.Script("sub.txt", "delay 300", L("c")).Start())
+			{
+				Assert.Equal("m", Labels(G.Do("wait 0.2", "show")));
+				Assert.Equal("back,c,m", Labels(G.Do("wait 0.3", "show")));
 			}
 		}
 

@@ -249,6 +249,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ACGWithAMissingFileStaysTransparent()
+		{
+			using (TestGame G = Images(new TestGame("CG c4 nosuchfile.png 30 30", "text next", "hold")).Start())
+			{
+				Assert.Equal(0f, Value(G.Do("wait 0.5", "show"), "image c4 ", "alpha="));
+			}
+		}
+
+		[Fact]
+		public void AZeroLengthFadeOutRemovesOnlyWhatTheFirstManagerFinds()
+		{
+			using (TestGame G = Images(new TestGame("background x room.png", "CG x girl.png 0 0", "sfx y rain.wav repeat", "CG y cg2.png 0 0", "fadeout x 0", "fadeout y 0", "hold")).Sound("rain", 0.3f).Start())
+			{
+				string S = G.Do("wait 0.2", "show");
+				Assert.Null(Line(S, "background x "));
+				Assert.Null(Line(S, "audio y "));
+				Assert.NotNull(Line(S, "image x "));
+				Assert.NotNull(Line(S, "image y "));
+			}
+		}
+
+		[Fact]
 		public void AShortFileNameRemovesTheCGAndAnEmptyOneTheBackground()
 		{
 			using (TestGame G = Images(new TestGame("variable n = \"bg\"", "CG a cg2.png", "CG b cg2.png", "CG c cg2.png", "CG x none", "background bg room.png", "null", "hold",

@@ -84,6 +84,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnIntVariableIsExpandedToItsValue()
+		{
+			using (TestGame G = new TestGame("variable $x = 5", "text a{{$x}}b", "hold").Start())
+			{
+				G.Do("wait 1");
+				Assert.Equal(White18 + "a5b" + Close, LabelText());
+			}
+		}
+
+		[Fact]
 		public void TextFontSetsTheLabelFont()
 		{
 			using (TestGame G = new TestGame("textfont Bookman Old", "text Styled.", "hold").Start())

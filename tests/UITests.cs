@@ -96,6 +96,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InputAndCopyVariableSetATriggeredVariableWithoutFiringIt()
+		{
+			using (TestGame G = Game("variable ti = \"x\"", "variable tc = \"y\"", "triggervariable ti start.txt fired", "triggervariable tc start.txt fired", "copyvariable tc ti",
+				"input ti 0 0 300 50 10 none none none 255 255 255 20 0 Arial", "text ti=[{{ti}}{{tc}}]", "hold", "bookmark fired", "text fired", "hold").Start())
+			{
+				Assert.Contains(">ti=[Bobx]<", G.Do("wait 0.2", "type Bob", "wait 0.5", "show"));
+				Assert.Equal(0, StandIn.Player.Exceptions);
+			}
+		}
+
+		[Fact]
 		public void J21_BacklogShowsHidesAndClears()
 		{
 			using (TestGame G = Game("text first line", "hold", "backlog log 0 0 0 0 none", "hold", "hidebacklog", "backlogclear", "backlog log 0 0 0 0 none", "hold").Start())
