@@ -459,7 +459,7 @@ public class ThreadManagerGSC : GameScriptCommand
 							GameScriptCommand FinishedGSC = CurrentGSC;
 							CurrentGSC.DoFinish();
 							
-							// A script call has begun its file's first command already.
+							// A jump or script call in Finish has begun the command it moved to already.
 							if(CurrentGSC != FinishedGSC)
 							{
 								continue;
