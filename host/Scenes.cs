@@ -90,6 +90,8 @@ namespace Host
 			Options.KoreanToggleButton = Toggle("KoreanToggle", O, 100, -140);
 			Options.FullscreenOnToggleButton = Toggle("FullscreenOnToggle", O, -100, -210);
 			Options.FullscreenOffToggleButton = Toggle("FullscreenOffToggle", O, 100, -210);
+			Options.FullscreenOnToggleButton.GetComponent<Button>().onClick.AddListener(() => GameOptionsManager.Instance.Fullscreen = true);
+			Options.FullscreenOffToggleButton.GetComponent<Button>().onClick.AddListener(() => GameOptionsManager.Instance.Fullscreen = false);
 			Options.JapaneseToggleButton.Partner = Options.KoreanToggleButton;
 			Options.KoreanToggleButton.Partner = Options.JapaneseToggleButton;
 			Options.FullscreenOnToggleButton.Partner = Options.FullscreenOffToggleButton;

@@ -107,10 +107,17 @@ namespace Host
 			}
 		}
 
-		// The active object of that name, as the pointer would find it.
+		// The active object of that name, or with NAME#N the Nth of them, in the order show lists them.
 		static GameObject Find(string Name)
 		{
-			Transform Found = Active<Transform>().FirstOrDefault(T => T.name == Name);
+			int Mark = Name.LastIndexOf('#');
+			int Nth;
+			if (Mark < 0 || !int.TryParse(Name.Substring(Mark + 1), out Nth))
+			{
+				Mark = Name.Length;
+				Nth = 1;
+			}
+			Transform Found = Active<Transform>().Where(T => T.name == Name.Substring(0, Mark)).OrderBy(DrawOrder).ElementAtOrDefault(Nth - 1);
 			if (Found == null)
 			{
 				throw new ArgumentException("No active object named " + Name);
@@ -124,8 +131,40 @@ namespace Host
 			return Player.RootObjects.SelectMany(Root => Root.GetComponentsInChildren<T>());
 		}
 
+		// The sortingOrder of the canvas that draws the object, which orders show's groups.
+		static int DrawOrder(Transform T)
+		{
+			for (; T != null; T = T.parent)
+			{
+				Canvas C = T.GetComponent<Canvas>();
+				if (C != null && C.enabled)
+				{
+					return C.sortingOrder;
+				}
+			}
+			return int.MinValue;
+		}
+
+		// The pointer reaches an object only where its canvas groups block raycasts.
+		static bool Reachable(GameObject G)
+		{
+			for (Transform T = G.transform; T != null; T = T.parent)
+			{
+				CanvasGroup Group = T.GetComponent<CanvasGroup>();
+				if (Group != null && !Group.blocksRaycasts)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
 		static void Pointer(GameObject G, bool Enter)
 		{
+			if (!Reachable(G))
+			{
+				return;
+			}
 			foreach (MonoBehaviour M in G.GetComponents<MonoBehaviour>())
 			{
 				if (Enter && M is IPointerEnterHandler)
@@ -139,19 +178,11 @@ namespace Host
 			}
 		}
 
-		// A click reaches only an enabled, interactable button whose canvas groups block raycasts.
+		// A click reaches only an enabled, interactable button the pointer can reach.
 		static void Click(GameObject G)
 		{
 			Button B = G.GetComponent<Button>();
-			for (Transform T = G.transform; T != null; T = T.parent)
-			{
-				CanvasGroup Group = T.GetComponent<CanvasGroup>();
-				if (Group != null && !Group.blocksRaycasts)
-				{
-					return;
-				}
-			}
-			if (B != null && B.enabled && B.interactable)
+			if (B != null && B.enabled && B.interactable && Reachable(G))
 			{
 				B.onClick.Invoke();
 			}
@@ -259,15 +290,22 @@ namespace Host
 		{
 			CanvasRenderer R = Gr.GetComponent<CanvasRenderer>();
 			string What;
+			string Effects = string.Empty;
 			if (Gr is Text)
 			{
 				Text T = (Text)Gr;
 				What = "text " + Gr.name + " \"" + T.text.Replace("\n", "\\n") + "\" size=" + T.fontSize + " font=" + (T.font != null ? T.font.name : "none");
+				Effects = " spacing=" + F(T.lineSpacing);
+				foreach (Shadow S in Gr.GetComponents<Shadow>().Where(S => S.enabled))
+				{
+					Effects += (S is Outline ? " outline=" : " shadow=") + C(S.effectColor);
+				}
 			}
 			else if (Gr is RawImage)
 			{
 				EMTransition E = Gr.GetComponent<EMTransition>();
 				What = "rawimage " + Gr.name + " texture=" + (((RawImage)Gr).texture != null ? ((RawImage)Gr).texture.name : "none") + (E != null ? " wipe=" + F(E.Progress) : string.Empty);
+				Effects = E != null && E.Gradation != null ? " mask=" + E.Gradation.name : string.Empty;
 			}
 			else
 			{
@@ -282,7 +320,7 @@ namespace Host
 				+ " color=" + C(Gr.color) + " alpha=" + F(Gr.color.a * (R != null ? R.GetAlpha() : 1f))
 				+ (Btn != null ? (Btn.interactable && Btn.enabled ? " button" : " button(off)") : string.Empty)
 				+ (Bar != null ? " value=" + F(Bar.value) : string.Empty)
-				+ (Field != null ? " input=\"" + Field.text + "\"" : string.Empty);
+				+ (Field != null ? " input=\"" + Field.text + "\"" : string.Empty) + Effects;
 		}
 
 		static string Name(Sprite S)

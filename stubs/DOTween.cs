@@ -159,15 +159,21 @@ namespace DG.Tweening
 		}
 	}
 
+	// As in DOTween, completing a null tween logs a warning and does nothing.
 	public static class TweenExtensions
 	{
 		public static void Complete(this Tween t)
 		{
-			t.Complete(true);
+			Complete(t, true);
 		}
 
 		public static void Complete(this Tween t, bool withCallbacks)
 		{
+			if (t == null)
+			{
+				Debug.LogWarning("DOTween: Complete was called on a null tween");
+				return;
+			}
 			t.Complete(withCallbacks);
 		}
 	}

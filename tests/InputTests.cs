@@ -101,6 +101,17 @@ namespace Tests
 			}
 		}
 
+		// A line begun in skip mode has no tween; a tap on it after skip ends still ends it.
+		[Fact]
+		public void ATapEndsALineBegunInSkipMode()
+		{
+			using (TestGame G = new TestGame("button sk 0 0 200 50 skip T btn none none none none", "button sf 0 100 200 50 skip F btn none none none none", "buttonbegin", "text Line one", "hold", "buttonbegin", "text Line two", "hold", "buttonbegin", "text Line three", "hold").Image("btn", 200, 50).Start())
+			{
+				Assert.Contains("Line two", After(G, "wait 0.5", "click sk", "click sf", "wait 1", "tap"));
+				Assert.Contains("Line three", After(G, "tap"));
+			}
+		}
+
 		[Fact]
 		public void KeyNumbersMapToKeysMouseButtonsWheelAndGestures()
 		{

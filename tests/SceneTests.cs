@@ -126,6 +126,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheFullscreenToggleIsSavedAndHighlightedAtTheNextStart()
+		{
+			using (TestGame G = Menu())
+			{
+				G.Do("click OptionsButton", "wait 1", "click FullscreenOnToggle", "click OptionsBackButton", "wait 1.1");
+				Assert.Contains("Fullscreen=\"True\"", File.ReadAllText(Path.Combine(G.Folder, "SaveData", "Config.xml")));
+				G.Start("Menu");
+				Assert.Contains("alpha=1", Line(G.Do("wait 1", "click OptionsButton", "wait 1", "show"), "FullscreenOnToggleHighlight"));
+			}
+		}
+
+		[Fact]
 		public void GlobalsInConfigReachTheGameSceneFromTheMenu()
 		{
 			using (TestGame G = new TestGame("variable $count = 5", "hold").Start())

@@ -61,6 +61,19 @@ namespace Tests
 			}
 		}
 
+		// Every trackbar is named Trackbar; NAME#N reaches the Nth as show lists them.
+		[Fact]
+		public void TheSecondOfTwoTrackbarsSetsOnlyItsOption()
+		{
+			using (TestGame G = Game("trackbar 100 100 300 20 textspeed bar", "trackbar 100 200 300 20 sfxvolume bar", "hold").Start())
+			{
+				string Screen = G.Do("wait 0.2", "slide Trackbar#2 0.4", "show");
+				Assert.Equal(0.4f, GameOptionsManager.Instance.SFXVolume);
+				Assert.Contains("pos=(100,-100) size=(300,20) color=(1,1,1,1) alpha=1 value=0.87", Screen);
+				Assert.Contains("pos=(100,-200) size=(300,20) color=(1,1,1,1) alpha=1 value=0.4", Screen);
+			}
+		}
+
 		[Fact]
 		public void J19_PopupAnswersSetTheVariables()
 		{
