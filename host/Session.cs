@@ -117,7 +117,8 @@ namespace Host
 				Mark = Name.Length;
 				Nth = 1;
 			}
-			Transform Found = Active<Transform>().Where(T => T.name == Name.Substring(0, Mark)).OrderBy(DrawOrder).ElementAtOrDefault(Nth - 1);
+			string Bare = Name.Substring(0, Mark);
+			Transform Found = Active<Transform>().Where(T => T.name == Bare).OrderBy(DrawOrder).ElementAtOrDefault(Nth - 1);
 			if (Found == null)
 			{
 				throw new ArgumentException("No active object named " + Name);
