@@ -177,19 +177,20 @@ public class ButtonHoldGSC : GameScriptCommand
     }
 
     /// <summary>
-    /// Resuming after an interruption ends the hold.
+    /// Resuming after an interruption ends the hold, with no command, and gives key 1 back.
     /// </summary>
     public override void Resume()
     {
         base.Resume();
         bDone = true;
+        KeyManager.Instance.RestoreTemporarilyDisabledKey(1);
     }
 
     protected override void Finish()
     {
         KeyManager.Instance.RemoveQueuedKeys(1);
-        // The key is re-enabled only when a button command was recorded. An empty command leaves
-        // it disabled.
+        // The key is re-enabled here when a button command was recorded; Resume, which leaves the
+        // command empty, re-enables it itself.
         if (Command != string.Empty)
         {
             KeyManager.Instance.RestoreTemporarilyDisabledKey(1);

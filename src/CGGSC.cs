@@ -49,11 +49,11 @@ public class CGGSC : GameScriptCommand
     {
         bDeleteInstead = false;
 
-        // Variable names in the file name are resolved first. The length check below still looks
-        // at the unresolved Filename.
+        // Variable names in the file name are resolved first, so the length check sees the name
+        // that is loaded.
         string ProcessedFilename = ProcessVariableNamesInString(Filename);
 
-        if (Filename.Length >= 4)
+        if (ProcessedFilename.Length >= 4)
         {
             PureFile = System.IO.Path.GetFileNameWithoutExtension(ProcessedFilename);
             if (bDeleteInstead)

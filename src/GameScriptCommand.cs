@@ -258,10 +258,10 @@ public abstract class GameScriptCommand
 
         // Loops until no pair is left, so a value that itself holds {{...}} is expanded again on
         // the next pass.
-        while (RetVal.Contains("{{") == true && RetVal.Contains("}}") == true)
+        while (RetVal.Contains("{{") == true && RetVal.IndexOf("}}", RetVal.IndexOf("{{")) >= 0)
         {
             int FoundFirst = RetVal.IndexOf("{{");
-            int FoundSecond = RetVal.IndexOf("}}");
+            int FoundSecond = RetVal.IndexOf("}}", FoundFirst);
 
             string FirstPart = RetVal.Substring(0, FoundFirst);
             int MiddleStart = FoundFirst + 2;

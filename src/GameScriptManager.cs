@@ -228,12 +228,12 @@ public class GameScriptManager : MonoBehaviour {
         return 2f;
     }
     /// <summary>
-    /// Both branches set NeverSleep, so turning auto mode off does not restore the system sleep
-    /// setting.
+    /// "N" and "F" turn the mode off and give the screen back its system sleep setting, as skip
+    /// does; any other value turns it on and keeps the screen awake.
     /// </summary>
     public void SetAutoMode(string P) {
         if (P == "N" || P == "F") {
-            Screen.sleepTimeout = SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             bAutoMode = false;
         } else {
             Screen.sleepTimeout = SleepTimeout.NeverSleep;

@@ -204,9 +204,8 @@ public class GameScriptReader : MonoBehaviour
     Command.LineNumber = LineNumber;
     Command.ScriptName = gameObject.name;
     Command.Reader = this;
+    SkipLineNumberUpdate = false;
    }
-   
-   SkipLineNumberUpdate = false;
    
    // While a thread block is open, nothing reaches CommandList except the manager and its closing
    // threadhold/threadbegin, plus any plain command found between threads.
@@ -490,9 +489,8 @@ public class GameScriptReader : MonoBehaviour
   case "tempdisablekey":
    Params = SplitIntoParameters(s, 1);
    string DisabledKeyNum = GetStringParameter(1, Params);
-   // int.Parse throws on a missing or non-numeric key number, unlike the Get*Parameter helpers,
-   // which fall back to a default.
-   Command = new TempDisableKeyGSC(int.Parse(DisabledKeyNum));
+   // A missing or non-numeric key number falls back to 0, which names no key.
+   Command = new TempDisableKeyGSC(GetIntParameter(1, Params));
    break;
 
   case "tempdisablekeys":
@@ -504,7 +502,7 @@ public class GameScriptReader : MonoBehaviour
   case "restorekey":
    Params = SplitIntoParameters(s, 1);
    string EnabledKeyNum = GetStringParameter(1, Params);
-   Command = new RestoreTempDisabledKeyGSC(int.Parse(EnabledKeyNum));
+   Command = new RestoreTempDisabledKeyGSC(GetIntParameter(1, Params));
    break;
    
   case "restorekeys":
@@ -1062,9 +1060,9 @@ public class GameScriptReader : MonoBehaviour
  
   float F;
   
-  // Parsing uses the current culture, so a decimal comma or point is read by the device's locale.
-  // Failure returns Default.
-  if(float.TryParse(ParamS, out F))
+  // Scripts write a decimal point on every device, so the invariant culture reads them. Failure
+  // returns Default.
+  if(float.TryParse(ParamS, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out F))
   {
    return F;
   }

@@ -187,15 +187,13 @@ public class IfGSC : GameScriptCommand
                     {
                         // Try it as a literal int:
                         int I2;
-                        // The raw VariableName2 is parsed here, not the expanded VN2, so {{...}}
-                        // on the right of an int comparison is not expanded.
-                        if (int.TryParse(VariableName2, out I2) == true)
+                        if (int.TryParse(VN2, out I2) == true)
                         {
                             bResult = DoComparison(Vi, Comparator, I2);
                         }
                         else
                         {
-                            Debug.LogError("Cannot parse int:" + VariableName2);
+                            Debug.LogError("Cannot parse int:" + VN2);
                         }
                     }
                 }

@@ -33,8 +33,7 @@ public class LabelGSC : GameScriptCommand
 	{
 		if ( XCoord == -999 && YCoord == -999 )
 		{
-            // The name is used without variable expansion on removal, while adding does expand it.
-            CanvasManager.Instance.RemoveLabel(LabelName);
+            CanvasManager.Instance.RemoveLabel(ProcessVariableNamesInString(LabelName));
 		}
 		else
 		{

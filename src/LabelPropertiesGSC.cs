@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sets font size, boldness and font on a label. The name is passed without variable expansion.
+/// Sets font size, boldness and font on a label, named as LabelGSC names it: variables expanded.
 /// </summary>
 public class LabelPropertiesGSC : GameScriptCommand
 {
@@ -21,7 +21,7 @@ public class LabelPropertiesGSC : GameScriptCommand
 
 	override protected void Begin()
 	{
-        CanvasManager.Instance.SetLabelProperties(LabelName, Size, Bold, FontName);
+        CanvasManager.Instance.SetLabelProperties(ProcessVariableNamesInString(LabelName), Size, Bold, FontName);
 	}
 
 	override protected bool DoUpdate( float DT )

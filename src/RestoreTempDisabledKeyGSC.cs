@@ -42,7 +42,6 @@ public class RestoreTempDisabledKeyGSC : GameScriptCommand
 
 	override protected System.Type GetCommandType()
 	{
-		// The reported type is TempDisableKeyGSC, not this class.
-		return typeof( TempDisableKeyGSC );
+		return typeof( RestoreTempDisabledKeyGSC );
 	}
 }

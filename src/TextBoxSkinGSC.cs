@@ -24,9 +24,8 @@ public class TextBoxSkinGSC : GameScriptCommand
 		bDone = false;
 		
 		string ProcessedFilename = ProcessVariableNamesInString(Filename);
-		// The length check uses the raw Filename, not the processed one, so names shorter than
-		// four characters are skipped.
-		if(Filename.Length >= 4)
+		// Names shorter than four characters once processed are skipped.
+		if(ProcessedFilename.Length >= 4)
 		{
 			PureFilename = Path.GetFileNameWithoutExtension(ProcessedFilename);
 			

@@ -430,11 +430,11 @@ public class VariableManager : MonoBehaviour
 		}
 		// Strips one pair of surrounding quotes, with or without one trailing space: "\"abc\"" and
 		// "\"abc\" " both become abc. Val must not be null, since StartsWith is called on it.
-		if (Val.StartsWith("\"") && Val.EndsWith("\""))
+		if (Val.Length > 1 && Val.StartsWith("\"") && Val.EndsWith("\""))
 		{
 			Val = Val.Substring(1,Val.Length -2);
 		}
-		else if (Val.StartsWith("\"") && Val.EndsWith("\" "))
+		else if (Val.Length > 2 && Val.StartsWith("\"") && Val.EndsWith("\" "))
 		{
 			Val = Val.Substring(1,Val.Length -3);
 		}

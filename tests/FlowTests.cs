@@ -170,7 +170,7 @@ namespace Tests
 		public void IfComparesIntsStringsAndGlobals()
 		{
 			string[] Cases = { "n = 5", "n = 4", "n != 4", "n < 7", "n < 5", "n > 4", "n > 5", "n <= 5", "n <= 4", "n >= 5", "n >= 6", "n < m", "m > n", "$g = 3", "n > $g",
-				"s = \"abc\"", "s != \"abc\"", "s = s2", "s != s2", "s < s2", "s = abc", "$gs = \"xy\"", "unset = 0", "unset = 1" };
+				"s = \"abc\"", "s != \"abc\"", "s = s2", "s != s2", "s < s2", "s = abc", "$gs = \"xy\"", "unset = 0", "unset = 1", "n < {{m}}" };
 			var Lines = new[] { "variable n = 5", "variable m = 7", "variable s = \"abc\"", "variable s2 = \"abc\"", "variable $g = 3", "variable $gs = \"xy\"" }.ToList();
 			for (int i = 0; i < Cases.Length; i++)
 			{
@@ -182,7 +182,7 @@ namespace Tests
 			{
 				string Screen = G.Do("wait 0.1", "show");
 				string Got = string.Join(" ", Cases.Select((C, i) => Regex.Match(Screen, "\"" + i + "([TF])\"").Groups[1].Value));
-				Assert.Equal("T F T T F T F T F T F T T T T T F T F F F T T F", Got);
+				Assert.Equal("T F T T F T F T F T F T T T T T F T F F F T T F T", Got);
 				Assert.Contains("fell", Labels(Screen));
 			}
 		}
@@ -208,6 +208,8 @@ namespace Tests
 		{
 			string[] Block = { L("m0"), "thread A", "delay 300", L("a"), "thread", L("between"), "thread B", "delay 600", L("b"), "thread", "threadhold", L("m1"),
 				"thread C", "delay 200", L("c"), "thread", "threadbegin", L("m2"), "hold" };
+			// A blank line after the label spliced in front of the manager leaves it there.
+			Block[5] += "\n";
 			using (TestGame G = new TestGame(Block).Start())
 			{
 				Assert.Equal("between,m0", Labels(G.Do("wait 0.1", "show")));

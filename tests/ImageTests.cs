@@ -109,7 +109,8 @@ namespace Tests
 		public void CGsAreShownWhereTheScriptPutsThem()
 		{
 			using (TestGame G = Images(new TestGame("CG a girl.png", "CG b girl.png 100 50", "startcoordinate 300 200", "CG c cg2.png", "CG d cg2.png 10 10 Y 5",
-				"CG e cg2.png", "fadein e 1000", "CG f cg2.png", "donotmakeopaque", "omakeCG om 20 30 160 90 omake.png", "screencolor 255 0 0 128", "text hi", "hold")).Start())
+				"CG e cg2.png", "fadein e 1000", "CG f cg2.png", "donotmakeopaque", "omakeCG om 20 30 160 90 omake.png", "screencolor 255 0 0 128", "text hi", "hold",
+				"variable pic = \"\"", "CG a {{pic}}", "hold")).Start())
 			{
 				string S = G.Do("wait 0.5", "show");
 				Assert.InRange(Value(S, "image e ", "alpha="), 0.3f, 0.6f);
@@ -130,6 +131,27 @@ namespace Tests
 				Assert.True(Saved.Single(C => C.Name == "d").ShowOnSaves);
 				Assert.True(Saved.Single(C => C.Name == "om").ShowOnSaves);
 				Assert.False(Saved.Single(C => C.Name == "a").ShowOnSaves);
+				// A file name that comes out empty removes the CG.
+				Assert.Null(Line(G.Do("tap", "wait 0.2", "show"), "image a "));
+			}
+		}
+
+		// Scripts write decimals with a point, whatever the device's culture.
+		[Fact]
+		public void ADecimalPointReadsAlikeUnderACommaCulture()
+		{
+			CultureInfo Culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (TestGame G = Images(new TestGame("CG a girl.png", "size a 1.5 0.5 0", "hold")).Start())
+				{
+					Assert.Contains("scale=(1.5,0.5)", Line(G.Do("wait 0.2", "show"), "image a "));
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = Culture;
 			}
 		}
 

@@ -185,6 +185,20 @@ namespace Tests
 			}
 		}
 
+		// A key's call that returns to the buttonhold it interrupted ends the hold and gives back
+		// key 1, which the hold had turned off.
+		[Fact]
+		public void AButtonHoldEndedByAKeysCallGivesKey1Back()
+		{
+			using (TestGame G = new TestGame("setkey 1 currentscript tapped", "setkey 13 menu.txt menu", "buttonhold", "text After", "hold", "text Plain", "hold", "bookmark tapped", "text Tapped", "hold")
+				.Script("menu.txt", "bookmark menu", "text In menu", "delay 1000").Start())
+			{
+				Assert.Contains("In menu", After(G, "wait 0.5", "key Return"));
+				Assert.Contains("After", After(G, "wait 1"));
+				Assert.Contains("Tapped", After(G, "tap"));
+			}
+		}
+
 		[Fact]
 		public void APopupEventIsKeptButALonePopupEventIsDropped()
 		{

@@ -40,11 +40,16 @@ namespace Tests
 		[Fact]
 		public void J17_LabelCaptionPropertiesAndRemoval()
 		{
-			using (TestGame G = Game("variable lang = \"en\"", "label cap 10 400 255 0 0 255 lang is {{lang}}", "labelproperties cap 30 Y Georgia", "hold", "label cap -999 -999 0 0 0 0", "hold").Start())
+			using (TestGame G = Game("variable lang = \"en\"", "label cap 10 400 255 0 0 255 lang is {{lang}}", "labelproperties cap 30 Y Georgia",
+				"label n{{lang}} 10 100 0 0 255 255 named", "labelproperties n{{lang}} 30 Y Georgia", "hold", "label cap -999 -999 0 0 0 0", "label n{{lang}} -999 -999", "hold").Start())
 			{
 				string Screen = G.Do("wait 0.2", "show");
 				Assert.Contains("text cap \"<b>lang is en</b>\" size=25 font=Georgia pos=(10,-400) size=(1280,60) color=(1,0,0,1) alpha=1", Screen);
-				Assert.Null(Line(G.Do("tap", "wait 0.2", "show"), "cap"));
+				// A name with a variable in it is expanded alike when the label is added, set and removed.
+				Assert.Contains("text nen \"<b>named</b>\" size=25 font=Georgia", Screen);
+				Screen = G.Do("tap", "wait 0.2", "show");
+				Assert.Null(Line(Screen, "cap"));
+				Assert.Null(Line(Screen, "nen"));
 			}
 		}
 
