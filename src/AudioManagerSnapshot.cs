@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Saves and restores playing music, effects and voice under an AudioManager element.
@@ -31,10 +32,8 @@ public class AudioManagerSnapshot : SnapshotBase {
 			SBGM.Name = BGMNode.Attributes["Name"].InnerText;
 			SBGM.Filename = BGMNode.Attributes["Filename"].InnerText;
 			SBGM.NumLoops = BGMNode.Attributes["NumLoops"].InnerText;
-			// PlayTime is parsed with the current culture, matching the culture-dependent ToString
-			// used when writing; a save moved between cultures with different decimal separators
-			// can fail here.
-			SBGM.PlayTime = System.Single.Parse(BGMNode.Attributes["PlayTime"].InnerText);
+			// PlayTime is written and parsed in invariant culture, so a save loads under any locale.
+			SBGM.PlayTime = System.Single.Parse(BGMNode.Attributes["PlayTime"].InnerText, CultureInfo.InvariantCulture);
 			S.BGMList.Add(SBGM);
 		}
 
@@ -46,7 +45,7 @@ public class AudioManagerSnapshot : SnapshotBase {
 			SSFX.Name = SFXNode.Attributes["Name"].InnerText;
 			SSFX.Filename = SFXNode.Attributes["Filename"].InnerText;
 			SSFX.NumLoops = SFXNode.Attributes["NumLoops"].InnerText;
-			SSFX.PlayTime = System.Single.Parse(SFXNode.Attributes["PlayTime"].InnerText);
+			SSFX.PlayTime = System.Single.Parse(SFXNode.Attributes["PlayTime"].InnerText, CultureInfo.InvariantCulture);
 			S.SFXList.Add(SSFX);
 		}
 
@@ -57,7 +56,7 @@ public class AudioManagerSnapshot : SnapshotBase {
 			SnapshotVoice SV = new SnapshotVoice();
 			SV.Name = (CV.Attributes["Name"].InnerText); 
 			SV.Filename = (CV.Attributes["Filename"].InnerText); 
-			SV.PlayTime = (float.Parse(CV.Attributes["PlayTime"].InnerText));
+			SV.PlayTime = (float.Parse(CV.Attributes["PlayTime"].InnerText, CultureInfo.InvariantCulture));
 			S.CurrentVoice = SV;
 		}
 
@@ -77,7 +76,7 @@ public class AudioManagerSnapshot : SnapshotBase {
 			X.SetAttribute ("Name", SBGM.Name);
 			X.SetAttribute ("Filename", SBGM.Filename);
 			X.SetAttribute ("NumLoops", SBGM.NumLoops);
-			X.SetAttribute ("PlayTime", SBGM.PlayTime.ToString());
+			X.SetAttribute ("PlayTime", SBGM.PlayTime.ToString(CultureInfo.InvariantCulture));
 			BGMs.AppendChild (X);
 		}
 
@@ -89,7 +88,7 @@ public class AudioManagerSnapshot : SnapshotBase {
 			X.SetAttribute ("Name", SSFX.Name);
 			X.SetAttribute ("Filename", SSFX.Filename);
 			X.SetAttribute ("NumLoops", SSFX.NumLoops);
-			X.SetAttribute ("PlayTime", SSFX.PlayTime.ToString());
+			X.SetAttribute ("PlayTime", SSFX.PlayTime.ToString(CultureInfo.InvariantCulture));
 			SFXs.AppendChild (X);
 		}
 
@@ -98,7 +97,7 @@ public class AudioManagerSnapshot : SnapshotBase {
 			XmlElement X = Doc.CreateElement ("CurrentVoice");
 			X.SetAttribute ("Name", CurrentVoice.Name);
 			X.SetAttribute ("Filename", CurrentVoice.Filename);
-			X.SetAttribute ("PlayTime", CurrentVoice.PlayTime.ToString());
+			X.SetAttribute ("PlayTime", CurrentVoice.PlayTime.ToString(CultureInfo.InvariantCulture));
 			AM.AppendChild (X);
 		}
 	}

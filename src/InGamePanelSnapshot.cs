@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Snapshot of the dialogue box appearance and its name label, stored as attributes on a single
@@ -69,11 +70,8 @@ public class InGamePanelSnapshot : SnapshotBase
 		// The size delta is decoded as a Vector3 and narrowed to the Vector2 field; the writer
 		// stores three components with z as 0.
 		Snapshot.TextBoxLabelSizeDelta = Snapshot.DecodeVector3 (GUINode.Attributes ["TextBoxLabelSizeDelta"].InnerText);
-		// float.Parse here uses the current culture, while the writer's ToString also uses the
-		// current culture. A file saved under one decimal separator may fail to parse under
-		// another.
-		Snapshot.TextBoxLabelAlpha = float.Parse (GUINode.Attributes ["TextBoxLabelAlpha"].InnerText);
-		Snapshot.TextBoxLabelTextSpacing = float.Parse (GUINode.Attributes ["TextBoxLabelTextSpacing"].InnerText);
+		Snapshot.TextBoxLabelAlpha = float.Parse (GUINode.Attributes ["TextBoxLabelAlpha"].InnerText, CultureInfo.InvariantCulture);
+		Snapshot.TextBoxLabelTextSpacing = float.Parse (GUINode.Attributes ["TextBoxLabelTextSpacing"].InnerText, CultureInfo.InvariantCulture);
 		Snapshot.TextBoxLabelShadowMode = int.Parse (GUINode.Attributes ["TextBoxLabelShadowMode"].InnerText);
 		Snapshot.TextBoxLabelContent = GUINode.Attributes ["TextBoxLabelContent"].InnerText;
 
@@ -96,8 +94,8 @@ public class InGamePanelSnapshot : SnapshotBase
 		GUIElement.SetAttribute("TextLabelFont", this.TextLabelFont);
 		GUIElement.SetAttribute ("TextBoxLabelAnchorPos", EncodeVector3 (this.TextBoxLabelAnchorPos));
 		GUIElement.SetAttribute ("TextBoxLabelSizeDelta", EncodeVector3 (this.TextBoxLabelSizeDelta));
-		GUIElement.SetAttribute ("TextBoxLabelAlpha", this.TextBoxLabelAlpha.ToString ());
-		GUIElement.SetAttribute ("TextBoxLabelTextSpacing", this.TextBoxLabelTextSpacing.ToString ());
+		GUIElement.SetAttribute ("TextBoxLabelAlpha", this.TextBoxLabelAlpha.ToString (CultureInfo.InvariantCulture));
+		GUIElement.SetAttribute ("TextBoxLabelTextSpacing", this.TextBoxLabelTextSpacing.ToString (CultureInfo.InvariantCulture));
 		GUIElement.SetAttribute ("TextBoxLabelShadowMode", this.TextBoxLabelShadowMode.ToString ());
 		// TextBoxLabelContent must be non-null, because ToString is called on it.
 		GUIElement.SetAttribute ("TextBoxLabelContent", this.TextBoxLabelContent.ToString ());

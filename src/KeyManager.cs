@@ -193,7 +193,7 @@ public class KeyManager : MonoBehaviour
                 KMK = new KeyManagerKey(Key, SName, BName);
                 KeyMap.Add(Key, KMK);
                 // For an index with no case in GetTriggerFromKey, Trigger is null and Update
-                // throws when it polls that key.
+                // skips that key.
                 KMK.Trigger = GetTriggerFromKey(Key);
             }
             else
@@ -213,7 +213,7 @@ public class KeyManager : MonoBehaviour
     {
         foreach (KeyManagerKey key in KeyMap.Values)
         {
-            if (key.Trigger.WasTriggered())
+            if (key.Trigger != null && key.Trigger.WasTriggered())
             {
                 if (!AllKeysTempDisabled)
                 {

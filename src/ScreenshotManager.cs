@@ -41,6 +41,9 @@ public class ScreenshotManager : MonoBehaviour {
 	/// </summary>
 	void OnPostRender() {
 		if (GrabScreenshot) {
+			if (ScreenshotTex.width != Screen.width || ScreenshotTex.height != Screen.height) {
+				ScreenshotTex.Resize(Screen.width, Screen.height);
+			}
 			ScreenshotTex.ReadPixels( new Rect( 0, 0, Screen.width, Screen.height ), 0, 0, true );
 			ScreenshotTex.Apply();
 
@@ -53,6 +56,7 @@ public class ScreenshotManager : MonoBehaviour {
 			MiniTex = new Texture2D(Width, Height, TextureFormat.RGB24, false);
 			MiniTex.SetPixels(MiniPixelData);
 			PixelData = MiniTex.EncodeToJPG();
+			Destroy(MiniTex);
 
 			GrabScreenshot = false;
 		}

@@ -124,6 +124,15 @@ namespace UnityEngine
 			}
 		}
 
+		// Texture2D.Resize: the new size with its format and mip chain kept, the pixels blank.
+		public bool Resize(int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+			Pixels = new Color[width * height];
+			return true;
+		}
+
 		// Nothing is rendered, so the screen reads back blank.
 		public void ReadPixels(Rect Source, int DestX, int DestY, bool RecalculateMipMaps)
 		{

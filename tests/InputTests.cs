@@ -132,6 +132,17 @@ namespace Tests
 			}
 		}
 
+		// A key number with no key leaves the other keys working.
+		[Fact]
+		public void AnUnknownKeyNumberDoesNotStopTheOthers()
+		{
+			using (TestGame G = Bound("5=five", "13=enter").Start())
+			{
+				Assert.Contains("enter", After(G, "wait 0.5", "key Return"));
+				Assert.Equal(0, StandIn.Player.Exceptions);
+			}
+		}
+
 		[Fact]
 		public void GesturesFollowTheirThresholds()
 		{
