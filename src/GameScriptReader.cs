@@ -488,7 +488,6 @@ public class GameScriptReader : MonoBehaviour
 
   case "tempdisablekey":
    Params = SplitIntoParameters(s, 1);
-   string DisabledKeyNum = GetStringParameter(1, Params);
    // A missing or non-numeric key number falls back to 0, which names no key.
    Command = new TempDisableKeyGSC(GetIntParameter(1, Params));
    break;
@@ -501,7 +500,6 @@ public class GameScriptReader : MonoBehaviour
 
   case "restorekey":
    Params = SplitIntoParameters(s, 1);
-   string EnabledKeyNum = GetStringParameter(1, Params);
    Command = new RestoreTempDisabledKeyGSC(GetIntParameter(1, Params));
    break;
    
