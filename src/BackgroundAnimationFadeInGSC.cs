@@ -41,7 +41,7 @@ public class BackgroundAnimationFadeInGSC : GameScriptCommand {
         }
         else {
             // Speed is 1280 px over Duration. For example, Duration 640 gives 2.
-            TransitionManager.Instance.SetupTransition(tex, (float)1280.0f / (float)Duration);  // move 1280 px in Duration time
+            TransitionManager.Instance.SetupTransition(tex, 1280.0f / Duration);  // move 1280 px in Duration time
         }
     }
 

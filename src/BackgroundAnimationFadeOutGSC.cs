@@ -47,7 +47,7 @@ public class BackgroundAnimationFadeOutGSC : GameScriptCommand {
         }
         else {
             // For example, Duration 2560 gives 0.5, the same as the default.
-            TransitionManager.Instance.SetupTransition(tex, (float)1280.0f / (float)Duration);  // move 1280 px in Duration time
+            TransitionManager.Instance.SetupTransition(tex, 1280.0f / Duration);  // move 1280 px in Duration time
         }
 
         TransitionManager.Instance.FadeOutBackground(OnComplete);

@@ -11,7 +11,7 @@ public class TextShadowColorGSC : GameScriptCommand
 	/// </summary>
 	public TextShadowColorGSC(byte R, byte G, byte B, byte A)
 	{
-		ShadowColor = new Color((float)R/255.0f, (float)G/255.0f, (float)B/255.0f, (float)A/255.0f);
+		ShadowColor = new Color(R/255.0f, G/255.0f, B/255.0f, A/255.0f);
 	}
 		
 	protected override void Begin() 
