@@ -25,7 +25,6 @@ public class ButtonBeginGSC : GameScriptCommand {
             case "jump":
                 break;
             case "link":
-                string Link = Parameter1;
                 break;
             case "quit":
                 Application.Quit();
@@ -98,7 +97,6 @@ public class ButtonBeginGSC : GameScriptCommand {
                     GameScriptManager.Instance.Jump(Parameter1, Parameter2);
                     break;
                 case "link":    
-                    string Link = Parameter1;
                     break;
                 case "quit":
                     break;

@@ -149,9 +149,7 @@ public class GameScriptManager : MonoBehaviour {
             foreach (SnapshotStackEntry E in Snapshot.Stack) {
                 GameScriptReader R = ScriptMap[E.ScriptName];
                 GameScriptCommand CMD = R.JumpToLineNumber(E.CommandLineNumber);
-                bool WasInt = E.WasInterrupted;
-                GameScriptStackEntry GSCStackEntry = new GameScriptStackEntry(R, CMD, WasInt);
-                GameScriptStack.Add(GSCStackEntry);
+                GameScriptStack.Add(new GameScriptStackEntry(R, CMD, E.WasInterrupted));
             }
         }
 
@@ -405,10 +403,9 @@ public class GameScriptManager : MonoBehaviour {
                                 if (!TMGSC.StartHolding) {
                                     if (TMGSC.IsHolding()) {
                                         NewCommand = TMGSC.GetLastCommandCompleted_NextCommand();
-                                        GameScriptCommand GSC = NewCommand;
 
                                         CurrentScript = TMGSC.GetLastCommandCompleted_Reader();
-                                        CurrentGSC = GSC;
+                                        CurrentGSC = NewCommand;
                                         // A snapshot is taken only when a command makes CGs
                                         // visible and its reader is marked for save games. This is
                                         // the same gate used everywhere a new top-level command

@@ -493,8 +493,6 @@ public class GameScriptReader : MonoBehaviour
    break;
 
   case "tempdisablekeys":
-   Params = SplitIntoParameters(s, 1);
-   string DisableAllKeys = GetStringParameter(1, Params);
    Command = new TempDisableKeyGSC();
    break;
 
@@ -504,8 +502,6 @@ public class GameScriptReader : MonoBehaviour
    break;
    
   case "restorekeys":
-   Params = SplitIntoParameters(s, 1);
-   string EnableAllKeys = GetStringParameter(1, Params);
    Command = new RestoreTempDisabledKeyGSC();
    break;
 

@@ -28,9 +28,7 @@ public class HoldGSC : GameScriptCommand
 
         if (GameScriptManager.Instance.AutoMode == true)
         {
-            bool bResult = ExecutionTime < GameScriptManager.Instance.AutoDelayTime();
-
-            return bResult;
+            return ExecutionTime < GameScriptManager.Instance.AutoDelayTime();
         }
 
         bool bDone = false;

@@ -24,8 +24,7 @@ public class TextConnectGSC : GameScriptCommand
 	
 	public override string AddToLog()
 	{
-		string ProcessedDialogue = ProcessVariableNamesInString(Dialogue);
-		return ProcessedDialogue;
+		return ProcessVariableNamesInString(Dialogue);
 	}
 	
 	public override bool IsInterruptable()

@@ -520,11 +520,9 @@ public class ThreadManagerGSC : GameScriptCommand
 	/// </summary>
 	public void AbsorbThreads(ThreadManagerGSC NewT)
 	{
-		int Count = 0;
 		foreach(ThreadGSC Thread in NewT.Threads)
 		{
 			Thread.ProcessBegin(null);
-			Count++;
 		}
 		
 		WorkingThreads.AddRange(NewT.Threads);
