@@ -27,7 +27,7 @@ public class BackgroundAnimationFadeInGSC : GameScriptCommand {
         }
 
         // Names shorter than five characters count as empty and reset the transition to none.
-        if (Filename == string.Empty || Filename == string.Empty || Filename.Length < 5) {
+        if (Filename == string.Empty || Filename.Length < 5) {
             bNothingToLoad = true;
             TransitionManager.Instance.SetupTransition(null, 0);
             return;

@@ -19,12 +19,12 @@ public class BackgroundAnimationFadeOutGSC : GameScriptCommand {
     public BackgroundAnimationFadeOutGSC(string F, string D) {
         bUseDefaultDuration = false;
         Filename = F;
-        if (F != null && F != string.Empty && F != string.Empty && F != " " && F.Length > 4) {
+        if (F != null && F != string.Empty && F != " " && F.Length > 4) {
             if (D == null) {
                 bUseDefaultDuration = true;
                 return;
             }
-            else if (D == string.Empty || D == string.Empty || D == " ") {
+            else if (D == string.Empty || D == " ") {
                 bUseDefaultDuration = true;
                 return;
             }

@@ -228,9 +228,7 @@ public abstract class GameScriptCommand
         // simply take the name and discover what we should remove
         if (CanvasManager.Instance.RemoveImage(NamePP) == false)
         {
-            if (ImageManager.Instance.RemoveBackground(NamePP) == false)
-            {
-            }
+            ImageManager.Instance.RemoveBackground(NamePP);
         }
     }
 

@@ -144,7 +144,7 @@ public class GameScriptManager : MonoBehaviour {
     /// </summary>
     public void SetSnapshot(GameScriptManagerSnapshot Snapshot) {
         GameScriptStack = new List<GameScriptStackEntry>();
-        if(Snapshot.Stack == null){ } else
+        if (Snapshot.Stack != null)
         {
             foreach (SnapshotStackEntry E in Snapshot.Stack) {
                 GameScriptReader R = ScriptMap[E.ScriptName];

@@ -910,7 +910,7 @@ public class GameScriptReader : MonoBehaviour
    // A "thread" line with no name, or only a space, closes the current thread instead of opening
    // one.
    if(Name == null) { Command = new EndThreadGSC(); }
-   else if(Name != string.Empty && Name != string.Empty && Name != " ") { Command = new ThreadGSC(Name); }
+   else if(Name != string.Empty && Name != " ") { Command = new ThreadGSC(Name); }
    else { Command = new EndThreadGSC(); }
    break;
    
