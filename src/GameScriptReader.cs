@@ -517,28 +517,28 @@ public class GameScriptReader : MonoBehaviour
    
   case "copyvariable":
    Params = SplitIntoParameters(s, 2);
-   string VariableNameSource = GetStringParameter(1, Params);
-   string VariableValueSource = GetStringParameter(2, Params);
+   string VariableNameDest = GetStringParameter(1, Params);
+   string VariableNameSource = GetStringParameter(2, Params);
 
    // A leading '$' marks a side as a variable name. The '$' is stripped and the matching flag
    // records that it was there.
-   bool VariableDestUsed = VariableNameSource.StartsWith("$");
-   bool VariableSourceUsed = VariableValueSource.StartsWith("$");
+   bool VariableDestUsed = VariableNameDest.StartsWith("$");
+   bool VariableSourceUsed = VariableNameSource.StartsWith("$");
    if(VariableDestUsed && VariableSourceUsed)
    {
-    Command = new CopyVariableGSC(VariableNameSource.Substring(1), VariableValueSource.Substring(1), VariableDestUsed, VariableSourceUsed);
+    Command = new CopyVariableGSC(VariableNameDest.Substring(1), VariableNameSource.Substring(1), VariableDestUsed, VariableSourceUsed);
    }
    else if(VariableDestUsed)
    {
-    Command = new CopyVariableGSC(VariableNameSource.Substring(1), VariableValueSource, VariableDestUsed, VariableSourceUsed);
+    Command = new CopyVariableGSC(VariableNameDest.Substring(1), VariableNameSource, VariableDestUsed, VariableSourceUsed);
    }
    else if(VariableSourceUsed)
    {
-    Command = new CopyVariableGSC(VariableNameSource, VariableValueSource.Substring(1), VariableDestUsed, VariableSourceUsed);
+    Command = new CopyVariableGSC(VariableNameDest, VariableNameSource.Substring(1), VariableDestUsed, VariableSourceUsed);
    }
    else
    {
-    Command = new CopyVariableGSC(VariableNameSource, VariableValueSource, VariableDestUsed, VariableSourceUsed);
+    Command = new CopyVariableGSC(VariableNameDest, VariableNameSource, VariableDestUsed, VariableSourceUsed);
    }
    break;
    
@@ -617,12 +617,12 @@ public class GameScriptReader : MonoBehaviour
 
   case "CG":
    Params = SplitIntoParameters(s, 6);
-   string CG3 = GetStringParameter(3, Params);
-   string CG4 = GetStringParameter(4, Params);
+   string CGX = GetStringParameter(3, Params);
+   string CGY = GetStringParameter(4, Params);
    
    // With both position fields blank, the constructor without coordinates is used. Parameter 6
    // defaults to 999 when absent or not an integer.
-   if(CG3 == string.Empty && CG4 == string.Empty)
+   if(CGX == string.Empty && CGY == string.Empty)
    {
     Command = new CGGSC(GetStringParameter(1, Params), GetStringParameter(2, Params), GetBoolParameter(5, Params), GetIntParameter(6, Params,999));
    }
@@ -766,16 +766,16 @@ public class GameScriptReader : MonoBehaviour
 
   case "textconnect":
    Params = SplitIntoParameters(s, 1);
-   string Var = GetStringParameter(1, Params);
+   string Dialogue = GetStringParameter(1, Params);
 
    // Checks the raw line for two spaces after the name. In that case a space is put in front of
    // the text.
    if(s.StartsWith("textconnect  "))
    {
-    Var = " " + Var;
+    Dialogue = " " + Dialogue;
    }
 
-   Command = new TextConnectGSC(Var);
+   Command = new TextConnectGSC(Dialogue);
    break;
 
   case "textspeed":
