@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Compares a variable with a variable or a literal, then jumps to Script1/Book1 if true, or to
-/// Script2/Book2 if false. The Blah argument is ignored.
+/// Script2/Book2 if false. The Unused argument is ignored.
 /// </summary>
 public class IfGSC : GameScriptCommand
 {
@@ -19,7 +19,7 @@ public class IfGSC : GameScriptCommand
 
     private bool bResult;
 
-	public IfGSC( string V1, string Comp, string V2, string Script1, string Book1, string Blah, string Script2, string Book2 )
+	public IfGSC( string V1, string Comp, string V2, string Script1, string Book1, string Unused, string Script2, string Book2 )
 	{
         bGlobal1 = false;
         bGlobal2 = false;
@@ -77,10 +77,10 @@ public class IfGSC : GameScriptCommand
             else
             {
                 // no variable, move on - but it might still be an integer expression of some kind
-                int I2;
-                if (int.TryParse(VN2, out I2) == true)
+                int LiteralInt;
+                if (int.TryParse(VN2, out LiteralInt) == true)
                 {
-                    bResult = DoComparison(0, Comparator, I2);
+                    bResult = DoComparison(0, Comparator, LiteralInt);
                 }
                 else
                 {
@@ -186,10 +186,10 @@ public class IfGSC : GameScriptCommand
                     else
                     {
                         // Try it as a literal int:
-                        int I2;
-                        if (int.TryParse(VN2, out I2) == true)
+                        int LiteralInt;
+                        if (int.TryParse(VN2, out LiteralInt) == true)
                         {
-                            bResult = DoComparison(Vi, Comparator, I2);
+                            bResult = DoComparison(Vi, Comparator, LiteralInt);
                         }
                         else
                         {
