@@ -77,21 +77,21 @@ public class GameScriptManager : MonoBehaviour {
     public string[] GetBacklogText() {
         List<string> ResultList = new List<string>();
         string StringResult = string.Empty;
-        int LPT = 0;
+        int LineCount = 0;
         foreach (BacklogEntry B in Backlog) {
             GameScriptCommand GSC = ScriptMap[B.ScriptName].LookupCommand(B.LineNumber);
             if (GSC != null) {
                 StringResult += GSC.AddToLog();
-                LPT++;
+                LineCount++;
 
-                if (LPT > LinesPerText) {
+                if (LineCount > LinesPerText) {
                     ResultList.Add(StringResult);
                     StringResult = string.Empty;
-                    LPT = 0;
+                    LineCount = 0;
                 }
             }
         }
-        if (LPT > 0) ResultList.Add(StringResult);
+        if (LineCount > 0) ResultList.Add(StringResult);
 
         return ResultList.ToArray();
     }
@@ -264,11 +264,11 @@ public class GameScriptManager : MonoBehaviour {
     public GameScriptCommand PopCommandFromStack(out GameScriptReader R) {
         if (GameScriptStack.Count > 0) {
             int Index = GameScriptStack.Count - 1;
-            GameScriptStackEntry Single = GameScriptStack[Index];
+            GameScriptStackEntry TopEntry = GameScriptStack[Index];
             GameScriptStack.RemoveAt(Index);
 
-            R = Single.Reader;
-            return Single.Command;
+            R = TopEntry.Reader;
+            return TopEntry.Command;
         } else {
             Debug.LogError("Stack is Empty!");
         }
@@ -508,17 +508,17 @@ public class GameScriptManager : MonoBehaviour {
                                 // saved WasInterrupted value is passed to MoveTo so the reader
                                 // resumes the way it was left.
                                 int Index = GameScriptStack.Count - 1;
-                                GameScriptStackEntry Single = GameScriptStack[Index];
+                                GameScriptStackEntry TopEntry = GameScriptStack[Index];
                                 GameScriptStack.RemoveAt(Index);
 
                                 if (DoneProcessingUpdates) {
-                                    CurrentScript = Single.Reader;
-                                    CurrentGSC = Single.Command;
-                                    CurrentScript.MoveTo(CurrentGSC, Single.WasInterrupted);
+                                    CurrentScript = TopEntry.Reader;
+                                    CurrentGSC = TopEntry.Command;
+                                    CurrentScript.MoveTo(CurrentGSC, TopEntry.WasInterrupted);
                                 } else {
-                                    CurrentGSC.SetCurrentScript(Single.Reader);
-                                    CurrentGSC.SetCurrentCommand(Single.Command);
-                                    Single.Reader.MoveToThreadManager(Single.Command, Single.WasInterrupted);
+                                    CurrentGSC.SetCurrentScript(TopEntry.Reader);
+                                    CurrentGSC.SetCurrentCommand(TopEntry.Command);
+                                    TopEntry.Reader.MoveToThreadManager(TopEntry.Command, TopEntry.WasInterrupted);
                                 }
                             }
                         }
