@@ -27,10 +27,10 @@ public class VariableManagerSnapshot : SnapshotBase
 	/// </summary>
 	public static VariableManagerSnapshot ReadSnapshot(XmlDocument Doc, XmlElement Root)
 	{
-		XmlNode TMNode = Root.SelectSingleNode("VariableManager");
+		XmlNode VMNode = Root.SelectSingleNode("VariableManager");
 		VariableManagerSnapshot Snap = new VariableManagerSnapshot();
 
-		XmlNode IVNode = TMNode.SelectSingleNode("IntVariables");
+		XmlNode IVNode = VMNode.SelectSingleNode("IntVariables");
 		XmlNodeList IVList = IVNode.SelectNodes("IntVariable");
 		foreach (XmlNode IV in IVList)
 		{
@@ -57,7 +57,7 @@ public class VariableManagerSnapshot : SnapshotBase
 		}
 
 
-		XmlNode SVNode = TMNode.SelectSingleNode("StringVariables");
+		XmlNode SVNode = VMNode.SelectSingleNode("StringVariables");
 		XmlNodeList SVList = SVNode.SelectNodes("StringVariable");
 		foreach (XmlNode SV in SVList)
 		{
@@ -79,7 +79,7 @@ public class VariableManagerSnapshot : SnapshotBase
 
 		// Standalone triggers are those registered for variables that did not exist yet; they are
 		// kept separately from the variables' own triggers.
-		XmlNode VTNode = TMNode.SelectSingleNode("VariableTriggers");
+		XmlNode VTNode = VMNode.SelectSingleNode("VariableTriggers");
 		XmlNodeList VTList = VTNode.SelectNodes("VariableTrigger");
 		foreach (XmlNode VT in VTList)
 		{
@@ -102,11 +102,11 @@ public class VariableManagerSnapshot : SnapshotBase
 	/// <param name="Root">Root.</param>
 	public void WriteElement(XmlDocument Doc, XmlElement Root)
 	{
-		XmlElement TMElem = Doc.CreateElement("VariableManager");
-		Root.AppendChild(TMElem);
+		XmlElement VMElem = Doc.CreateElement("VariableManager");
+		Root.AppendChild(VMElem);
 
 		XmlElement IVListElem = Doc.CreateElement("IntVariables");
-		TMElem.AppendChild(IVListElem);
+		VMElem.AppendChild(IVListElem);
 		foreach (SnapshotVariableInt IV in IntList)
 		{
 			XmlElement IVElem = Doc.CreateElement("IntVariable");
@@ -127,7 +127,7 @@ public class VariableManagerSnapshot : SnapshotBase
 		}
 
 		XmlElement SVListElem = Doc.CreateElement("StringVariables");
-		TMElem.AppendChild(SVListElem);
+		VMElem.AppendChild(SVListElem);
 		foreach (SnapshotVariableString SV in StringList)
 		{
 			XmlElement SVElem = Doc.CreateElement("StringVariable");
@@ -145,7 +145,7 @@ public class VariableManagerSnapshot : SnapshotBase
 		}
 
 		XmlElement VTListElem = Doc.CreateElement("VariableTriggers");
-		TMElem.AppendChild(VTListElem);
+		VMElem.AppendChild(VTListElem);
 		foreach (SnapshotVariableTrigger VT in TriggerList)
 		{
 			XmlElement VTElem = Doc.CreateElement("VariableTrigger");
