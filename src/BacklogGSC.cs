@@ -5,16 +5,16 @@ public class BacklogGSC : GameScriptCommand {
     public string Name;
     public int XPos;
     public int YPos;
-    public int WUnknown;
-    public int HUnknown;
+    public int Width;
+    public int Height;
     public string File;
 	
     public BacklogGSC(string N, int X, int Y, int W, int H, string F) {
         Name = N;
         XPos = X;
         YPos = Y;
-        WUnknown = W;
-        HUnknown = H;
+        Width = W;
+        Height = H;
         File = F;
     }
 

@@ -38,11 +38,11 @@ public class ButtonBeginGSC : GameScriptCommand {
             case "screenmode":
                 break;
             case "variable":        // set variable    
-                bool b = false;
+                bool Global = false;
                 // A leading $ is stripped from the name and sets the last flag passed to SetString
                 // or SetInt.
                 if (Parameter1.StartsWith("$")) {
-			        b = true;
+			        Global = true;
                     Parameter1 = Parameter1.Substring(1);
 		        }
                 // A quoted value is stored as a string without its outer characters, so "abc"
@@ -50,10 +50,10 @@ public class ButtonBeginGSC : GameScriptCommand {
                 // integer.
                 if (Parameter2.StartsWith("\"")) {
                     Parameter2 = Parameter2.Substring(1,Parameter2.Length-2);
-                    VariableManager.Instance.SetString(Parameter1, Parameter2, null, b);
+                    VariableManager.Instance.SetString(Parameter1, Parameter2, null, Global);
                 }
                 else {  
-                    VariableManager.Instance.SetInt(Parameter1, int.Parse(Parameter2), null, b);
+                    VariableManager.Instance.SetInt(Parameter1, int.Parse(Parameter2), null, Global);
                 }
                 break;
             case "bgm":

@@ -38,10 +38,10 @@ public class MoveGSC : GameScriptCommand
 
         ProcessedName = ProcessVariableNamesInString(ImageName);
         bool bIsCG = false;
-        float D = CanvasManager.Instance.CalculateMoveDistance( ProcessedName, Position );
+        float Distance = CanvasManager.Instance.CalculateMoveDistance( ProcessedName, Position );
         // The time is the distance divided by Duration. For example, 600 units at 300 gives 2
         // seconds. A Duration of 0 gives infinity or NaN.
-        RealDuration = D / Duration;
+        RealDuration = Distance / Duration;
 
         TweenController = CanvasManager.Instance.Move(ProcessedName, Position, RealDuration, Acceleration, OnComplete, out bIsCG);
         // A missing non-CG target completes immediately, so the command does not wait for the hard

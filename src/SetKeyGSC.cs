@@ -19,13 +19,13 @@ public class SetKeyGSC : GameScriptCommand
 
 	override protected void Begin()
 	{
-		string ScriptName2 = Script;
+		string KeyScriptName = Script;
 		if ( Script == "currentscript" )
 		{
-			ScriptName2 = ScriptName;
+			KeyScriptName = ScriptName;
 		}
 
-		KeyManager.Instance.SetKey( Key, ScriptName2, Bookmark );
+		KeyManager.Instance.SetKey( Key, KeyScriptName, Bookmark );
 	}
 
 	override protected bool DoUpdate( float DT )
