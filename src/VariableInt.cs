@@ -10,7 +10,7 @@ public class VariableInt : Variable
 	/// Initializes a new instance of the <see cref="VariableInt"/> class.
 	/// </summary>
 	/// <param name="N">N.</param>
-	/// <param name="I">The index.</param>
+	/// <param name="I">The value.</param>
 	/// <param name="bG">If set to <c>true</c> b g.</param>
 	/// <param name="VT">VT.</param>
 	public VariableInt(string N, int I, bool bG, VariableTrigger VT)

@@ -45,7 +45,7 @@ public class VariableManager : MonoBehaviour
 	/// <summary>
 	/// Sets the snapshot.
 	/// </summary>
-	/// <param name="Snapshot">T.</param>
+	/// <param name="Snapshot">The snapshot.</param>
 	public void SetSnapshot(VariableManagerSnapshot Snapshot)
 	{
 		VariableState CurrentState = GlobalVariableState;

@@ -14,7 +14,7 @@ public class VariableTrigger
 	/// </summary>
 	/// <param name="VName">V.</param>
 	/// <param name="SName">S.</param>
-	/// <param name="BName">BN ame</param>
+	/// <param name="BName">Bookmark name.</param>
 	public VariableTrigger(string VName, string SName, string BName)
 	{
 		VariableName = VName;
