@@ -27,7 +27,7 @@ public class BackgroundAnimationFadeInGSC : GameScriptCommand {
         }
 
         // Names shorter than five characters count as empty and reset the transition to none.
-        if (Filename == string.Empty || Filename == string.Empty || Filename.Length < 5) {
+        if (Filename == string.Empty || Filename.Length < 5) {
             bNothingToLoad = true;
             TransitionManager.Instance.SetupTransition(null, 0);
             return;
@@ -41,7 +41,7 @@ public class BackgroundAnimationFadeInGSC : GameScriptCommand {
         }
         else {
             // Speed is 1280 px over Duration. For example, Duration 640 gives 2.
-            TransitionManager.Instance.SetupTransition(tex, (float)1280.0f / (float)Duration);  // move 1280 px in Duration time
+            TransitionManager.Instance.SetupTransition(tex, 1280.0f / Duration);  // move 1280 px in Duration time
         }
     }
 

@@ -19,12 +19,12 @@ public class BackgroundAnimationFadeOutGSC : GameScriptCommand {
     public BackgroundAnimationFadeOutGSC(string F, string D) {
         bUseDefaultDuration = false;
         Filename = F;
-        if (F != null && F != string.Empty && F != string.Empty && F != " " && F.Length > 4) {
+        if (F != null && F != string.Empty && F != " " && F.Length > 4) {
             if (D == null) {
                 bUseDefaultDuration = true;
                 return;
             }
-            else if (D == string.Empty || D == string.Empty || D == " ") {
+            else if (D == string.Empty || D == " ") {
                 bUseDefaultDuration = true;
                 return;
             }
@@ -47,7 +47,7 @@ public class BackgroundAnimationFadeOutGSC : GameScriptCommand {
         }
         else {
             // For example, Duration 2560 gives 0.5, the same as the default.
-            TransitionManager.Instance.SetupTransition(tex, (float)1280.0f / (float)Duration);  // move 1280 px in Duration time
+            TransitionManager.Instance.SetupTransition(tex, 1280.0f / Duration);  // move 1280 px in Duration time
         }
 
         TransitionManager.Instance.FadeOutBackground(OnComplete);

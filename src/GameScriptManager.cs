@@ -77,21 +77,21 @@ public class GameScriptManager : MonoBehaviour {
     public string[] GetBacklogText() {
         List<string> ResultList = new List<string>();
         string StringResult = string.Empty;
-        int LPT = 0;
+        int LineCount = 0;
         foreach (BacklogEntry B in Backlog) {
             GameScriptCommand GSC = ScriptMap[B.ScriptName].LookupCommand(B.LineNumber);
             if (GSC != null) {
                 StringResult += GSC.AddToLog();
-                LPT++;
+                LineCount++;
 
-                if (LPT > LinesPerText) {
+                if (LineCount > LinesPerText) {
                     ResultList.Add(StringResult);
                     StringResult = string.Empty;
-                    LPT = 0;
+                    LineCount = 0;
                 }
             }
         }
-        if (LPT > 0) ResultList.Add(StringResult);
+        if (LineCount > 0) ResultList.Add(StringResult);
 
         return ResultList.ToArray();
     }
@@ -144,14 +144,12 @@ public class GameScriptManager : MonoBehaviour {
     /// </summary>
     public void SetSnapshot(GameScriptManagerSnapshot Snapshot) {
         GameScriptStack = new List<GameScriptStackEntry>();
-        if(Snapshot.Stack == null){ } else
+        if (Snapshot.Stack != null)
         {
             foreach (SnapshotStackEntry E in Snapshot.Stack) {
                 GameScriptReader R = ScriptMap[E.ScriptName];
                 GameScriptCommand CMD = R.JumpToLineNumber(E.CommandLineNumber);
-                bool WasInt = E.WasInterrupted;
-                GameScriptStackEntry GSCStackEntry = new GameScriptStackEntry(R, CMD, WasInt);
-                GameScriptStack.Add(GSCStackEntry);
+                GameScriptStack.Add(new GameScriptStackEntry(R, CMD, E.WasInterrupted));
             }
         }
 
@@ -266,11 +264,11 @@ public class GameScriptManager : MonoBehaviour {
     public GameScriptCommand PopCommandFromStack(out GameScriptReader R) {
         if (GameScriptStack.Count > 0) {
             int Index = GameScriptStack.Count - 1;
-            GameScriptStackEntry Single = GameScriptStack[Index];
+            GameScriptStackEntry TopEntry = GameScriptStack[Index];
             GameScriptStack.RemoveAt(Index);
 
-            R = Single.Reader;
-            return Single.Command;
+            R = TopEntry.Reader;
+            return TopEntry.Command;
         } else {
             Debug.LogError("Stack is Empty!");
         }
@@ -405,10 +403,9 @@ public class GameScriptManager : MonoBehaviour {
                                 if (!TMGSC.StartHolding) {
                                     if (TMGSC.IsHolding()) {
                                         NewCommand = TMGSC.GetLastCommandCompleted_NextCommand();
-                                        GameScriptCommand GSC = NewCommand;
 
                                         CurrentScript = TMGSC.GetLastCommandCompleted_Reader();
-                                        CurrentGSC = GSC;
+                                        CurrentGSC = NewCommand;
                                         // A snapshot is taken only when a command makes CGs
                                         // visible and its reader is marked for save games. This is
                                         // the same gate used everywhere a new top-level command
@@ -511,17 +508,17 @@ public class GameScriptManager : MonoBehaviour {
                                 // saved WasInterrupted value is passed to MoveTo so the reader
                                 // resumes the way it was left.
                                 int Index = GameScriptStack.Count - 1;
-                                GameScriptStackEntry Single = GameScriptStack[Index];
+                                GameScriptStackEntry TopEntry = GameScriptStack[Index];
                                 GameScriptStack.RemoveAt(Index);
 
                                 if (DoneProcessingUpdates) {
-                                    CurrentScript = Single.Reader;
-                                    CurrentGSC = Single.Command;
-                                    CurrentScript.MoveTo(CurrentGSC, Single.WasInterrupted);
+                                    CurrentScript = TopEntry.Reader;
+                                    CurrentGSC = TopEntry.Command;
+                                    CurrentScript.MoveTo(CurrentGSC, TopEntry.WasInterrupted);
                                 } else {
-                                    CurrentGSC.SetCurrentScript(Single.Reader);
-                                    CurrentGSC.SetCurrentCommand(Single.Command);
-                                    Single.Reader.MoveToThreadManager(Single.Command, Single.WasInterrupted);
+                                    CurrentGSC.SetCurrentScript(TopEntry.Reader);
+                                    CurrentGSC.SetCurrentCommand(TopEntry.Command);
+                                    TopEntry.Reader.MoveToThreadManager(TopEntry.Command, TopEntry.WasInterrupted);
                                 }
                             }
                         }
