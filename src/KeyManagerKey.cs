@@ -22,13 +22,13 @@ public class KeyManagerKey
 
     public void Fire()
     {
-        string Test = GameScriptManager.Instance.GetCurrentCommandScriptName();
+        string CurrentScriptName = GameScriptManager.Instance.GetCurrentCommandScriptName();
 
         // True when the target script differs from the script currently running; passed on as the
         // third argument of Script.
-        bool BoolTest = Test != ScriptName;
+        bool bAddToStack = CurrentScriptName != ScriptName;
 
-        GameScriptManager.Instance.Script(ScriptName, BookmarkName, BoolTest);
+        GameScriptManager.Instance.Script(ScriptName, BookmarkName, bAddToStack);
     }
 
     public void Queue()
