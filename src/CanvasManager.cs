@@ -747,11 +747,11 @@ public class CanvasManager : MonoBehaviour {
         if(CreateInvisible) { 
             // An invisible label keeps its RGB but starts at alpha 0, and the requested A is
             // dropped. Later it is made opaque at alpha 1 or faded to 1, not to A.
-            Label.Label.color = new Color((float)(R/255.00f), (float)(G/255.00f), (float)(B/255.00f), 0);
+            Label.Label.color = new Color(R/255.00f, G/255.00f, B/255.00f, 0);
             NewlyCreatedLabelList.Add(Label);
         }
         else {
-            Label.Label.color = new Color((float)(R/255.00f), (float)(G/255.00f), (float)(B/255.00f), (float)(A/255.00f));
+            Label.Label.color = new Color(R/255.00f, G/255.00f, B/255.00f, A/255.00f);
         }
     
         // FontSize is the requested size, drawn at 5/6 of it as in SetLabelProperties, so a
@@ -881,7 +881,7 @@ public class CanvasManager : MonoBehaviour {
 
                 // The stored FontSize keeps the requested size, while the rendered size is 5/6 of
                 // it, rounded down. For example, 24 gives 20, and 25 gives 125/6 = 20.
-                Label.Label.fontSize = (int)(Size * 5 / 6);
+                Label.Label.fontSize = Size * 5 / 6;
                 Label.FontSize = Size;
             }
             else {

@@ -46,7 +46,7 @@ public class GameOptionsManager : MonoBehaviour
 		{
 			Document.Load(G_SERVER_CONFIG_XML);
 
-			XmlElement RootElement = (XmlElement)Document.DocumentElement;
+			XmlElement RootElement = Document.DocumentElement;
 
 			// A file with any other root element is treated as missing and overwritten with
 			// defaults.
