@@ -344,8 +344,7 @@ public class InGamePanel : MonoBehaviour
         TextBoxLabel.text = GetTextOpenTags() + GetTextCloseTags();
         // Typing time is 0.1 seconds per character scaled by one minus TextSpeed, so a speed of 1
         // types instantly; the length counts Dialogue without tags.
-        Tweener tween = TextBoxLabel.DOText(TextBoxContent, Dialogue.Length * 0.1f * (1f - GameOptionsManager.Instance.TextSpeed)).SetEase(Ease.Linear).OnComplete(Completed);
-        return tween;
+        return TextBoxLabel.DOText(TextBoxContent, Dialogue.Length * 0.1f * (1f - GameOptionsManager.Instance.TextSpeed)).SetEase(Ease.Linear).OnComplete(Completed);
     }
 
     public void AddTextInstant(string Dialogue)
@@ -359,8 +358,7 @@ public class InGamePanel : MonoBehaviour
         // Existing content is shown in full while only the appended part is typed in.
         TextBoxLabel.text = (TextBoxContent + GetTextOpenTags() + GetTextCloseTags());
         TextBoxContent += GetTextOpenTags() + Dialogue + GetTextCloseTags();
-        Tweener tween = TextBoxLabel.DOText(TextBoxContent, Dialogue.Length * 0.1f * (1f - GameOptionsManager.Instance.TextSpeed)).SetEase(Ease.Linear).OnComplete(Completed);
-        return tween;
+        return TextBoxLabel.DOText(TextBoxContent, Dialogue.Length * 0.1f * (1f - GameOptionsManager.Instance.TextSpeed)).SetEase(Ease.Linear).OnComplete(Completed);
     }
 
     public void AddLineBreak()

@@ -89,8 +89,7 @@ public class ResourceManager : MonoBehaviour {
 
 	public Object Load(string ResourcePath) {
 		GameScriptManager.Instance.ResetDeltaTime();
-		Object loadedObject =  Resources.Load(ResourcePath);
-		return loadedObject;
+		return Resources.Load(ResourcePath);
 	}
 
 	public void FreeUnusedResources() {

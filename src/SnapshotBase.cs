@@ -21,8 +21,7 @@ public class SnapshotBase
 	{
 		// Any extra components are ignored, and too few make the indexing throw.
 		string[] Values = S.Split (new char[] { ',' });
-		Vector2 V = new Vector2 (float.Parse (Values[0], CultureInfo.InvariantCulture), float.Parse(Values[1], CultureInfo.InvariantCulture));
-		return V;
+		return new Vector2 (float.Parse (Values[0], CultureInfo.InvariantCulture), float.Parse(Values[1], CultureInfo.InvariantCulture));
 	}
 
 	protected string EncodeVector3(Vector3 V)
@@ -33,8 +32,7 @@ public class SnapshotBase
 	protected Vector3 DecodeVector3(string S)
 	{
 		string[] Values = S.Split (new char[] { ',' });
-		Vector3 V = new Vector3 (float.Parse (Values[0], CultureInfo.InvariantCulture), float.Parse(Values[1], CultureInfo.InvariantCulture), float.Parse(Values[2], CultureInfo.InvariantCulture));
-		return V;
+		return new Vector3 (float.Parse (Values[0], CultureInfo.InvariantCulture), float.Parse(Values[1], CultureInfo.InvariantCulture), float.Parse(Values[2], CultureInfo.InvariantCulture));
 	}
 
 	protected string EncodeColor(Color C)
@@ -47,7 +45,6 @@ public class SnapshotBase
 		// Needs four components in r,g,b,a order, so a three-value string throws instead of
 		// defaulting alpha.
 		string[] Values = C.Split (new char[] { ',' });
-		Color TempColor = new Color(float.Parse(Values[0], CultureInfo.InvariantCulture), float.Parse(Values[1], CultureInfo.InvariantCulture), float.Parse(Values[2], CultureInfo.InvariantCulture), float.Parse(Values[3], CultureInfo.InvariantCulture));
-		return TempColor;
+		return new Color(float.Parse(Values[0], CultureInfo.InvariantCulture), float.Parse(Values[1], CultureInfo.InvariantCulture), float.Parse(Values[2], CultureInfo.InvariantCulture), float.Parse(Values[3], CultureInfo.InvariantCulture));
 	}
 }

@@ -128,9 +128,7 @@ public class SnapshotManager : MonoBehaviour {
 
 		GameScriptManager.Instance.Resume ();
 
-		Snapshot S = new Snapshot(doc);
-
-		return S;
+		return new Snapshot(doc);
 	}
 
 	// Save Functions ---------------------------------------------------------------------------------

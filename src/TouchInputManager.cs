@@ -198,8 +198,7 @@ public class TouchInputManager : MonoBehaviour
 
 				// A touch already turned into a hold was removed in Update, so its release finds
 				// nothing here and produces no second gesture.
-				GestureType G = Touch.GetGestureType(TP);
-				PendingGestures.Add(G);
+				PendingGestures.Add(Touch.GetGestureType(TP));
 				TouchMap.Remove(TP.Id);
 			}
 		}
