@@ -81,8 +81,6 @@ public class GameOptionsManager : MonoBehaviour
 						string Name = N.Attributes["Name"].InnerText;
 						int CurrentValue = Int32.Parse(N.Attributes["CurrentValue"].InnerText);
 						bool bGlobal = Boolean.Parse(N.Attributes["Global"].InnerText);
-						string TriggerScriptName = string.Empty;
-						string TriggerBookmarkName = string.Empty;
 						VariableTrigger VT = null;
 						XmlAttribute TSN = N.Attributes["TriggerScriptName"];
 						XmlAttribute TBN = N.Attributes["TriggerBookmarkName"];
@@ -104,8 +102,6 @@ public class GameOptionsManager : MonoBehaviour
 						string Name = N.Attributes["Name"].InnerText;
 						string Value = N.Attributes["Value"].InnerText;
 						bool bGlobal = Boolean.Parse(N.Attributes["Global"].InnerText);
-						string TriggerScriptName = string.Empty;
-						string TriggerBookmarkName = string.Empty;
 						VariableTrigger VT = null;
 						XmlAttribute TSN = N.Attributes["TriggerScriptName"];
 						XmlAttribute TBN = N.Attributes["TriggerBookmarkName"];

@@ -179,8 +179,6 @@ public class KeyManager : MonoBehaviour
             //Remove from map
             if (KeyMap.ContainsKey(Key))
             {
-                KeyManagerKey KMK = KeyMap[Key];
-
                 KeyMap.Remove(Key);
             }
         }
