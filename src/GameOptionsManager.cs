@@ -37,14 +37,14 @@ public class GameOptionsManager : MonoBehaviour
 			Options = new GameOptions();
 		}
 		// File name built for each call; Save uses the same path.
-		String G_SERVER_CONFIG_XML = Application.persistentDataPath + "/Config.xml";
+		String ConfigFilename = Application.persistentDataPath + "/Config.xml";
 
 		XmlDocument Document = new XmlDocument();
 		// No resolver, so the document will not fetch external entities or DTDs while loading.
 		Document.XmlResolver = null;
-		if (File.Exists(G_SERVER_CONFIG_XML))
+		if (File.Exists(ConfigFilename))
 		{
-			Document.Load(G_SERVER_CONFIG_XML);
+			Document.Load(ConfigFilename);
 
 			XmlElement RootElement = Document.DocumentElement;
 
@@ -163,7 +163,7 @@ public class GameOptionsManager : MonoBehaviour
 
 	public void Save()
 	{
-		String G_SERVER_CONFIG_XML = Application.persistentDataPath + "/Config.xml";
+		String ConfigFilename = Application.persistentDataPath + "/Config.xml";
 
 		XmlDocument Document = new XmlDocument();
 
@@ -196,52 +196,52 @@ public class GameOptionsManager : MonoBehaviour
 		foreach (string key in GlobalVariableMap.Keys)
 		{
 			Variable V = GlobalVariableMap[key];
-			XmlElement var;
+			XmlElement VariableElement;
 
 			if (V.IsInt())
 			{
-				var = Document.CreateElement("GlobalInt");
+				VariableElement = Document.CreateElement("GlobalInt");
 			}
 			else
 			{
-				var = Document.CreateElement("GlobalString");
+				VariableElement = Document.CreateElement("GlobalString");
 			}
 
 			if (V.IsInt())
 			{
 				VariableInt IV = (VariableInt)V;
-				var.SetAttribute("Name",IV.Name);
-				var.SetAttribute("CurrentValue",IV.Value.ToString());
-				var.SetAttribute("Global",IV.IsGlobal().ToString());
+				VariableElement.SetAttribute("Name",IV.Name);
+				VariableElement.SetAttribute("CurrentValue",IV.Value.ToString());
+				VariableElement.SetAttribute("Global",IV.IsGlobal().ToString());
 
 				if (IV.Trigger!=null)
 				{
-					var.SetAttribute("TriggerScriptName",IV.Trigger.ScriptName);
-					var.SetAttribute("TriggerBookmarkName",IV.Trigger.BookmarkName);
+					VariableElement.SetAttribute("TriggerScriptName",IV.Trigger.ScriptName);
+					VariableElement.SetAttribute("TriggerBookmarkName",IV.Trigger.BookmarkName);
 				}
 
-				IntVariablesElement.AppendChild(var);
+				IntVariablesElement.AppendChild(VariableElement);
 			}
 
 			if (V.IsString())
 			{
-				VariableString IV = (VariableString)V;
-				var.SetAttribute("Name",IV.Name);
-				var.SetAttribute("Value",IV.Value);
-				var.SetAttribute("Global",IV.IsGlobal().ToString());
+				VariableString SV = (VariableString)V;
+				VariableElement.SetAttribute("Name",SV.Name);
+				VariableElement.SetAttribute("Value",SV.Value);
+				VariableElement.SetAttribute("Global",SV.IsGlobal().ToString());
 
-				if (IV.Trigger!=null)
+				if (SV.Trigger!=null)
 				{
-					var.SetAttribute("TriggerScriptName",IV.Trigger.ScriptName);
-					var.SetAttribute("TriggerBookmarkName",IV.Trigger.BookmarkName);
+					VariableElement.SetAttribute("TriggerScriptName",SV.Trigger.ScriptName);
+					VariableElement.SetAttribute("TriggerBookmarkName",SV.Trigger.BookmarkName);
 				}
 
-				StringVariablesElement.AppendChild(var);
+				StringVariablesElement.AppendChild(VariableElement);
 			}
 		}
 
 		// Save it.
-		Document.Save(G_SERVER_CONFIG_XML);
+		Document.Save(ConfigFilename);
 	}
 
 	/// <summary>
