@@ -68,8 +68,8 @@ public class SnapshotManager : MonoBehaviour {
 
 		GameScriptManager.Instance.Halt ();
 
-		VariableManagerSnapshot IntVarSnapshot = VariableManagerSnapshot.ReadSnapshot(doc, Root);
-		VariableManager.Instance.SetSnapshot(IntVarSnapshot);
+		VariableManagerSnapshot VMSnapshot = VariableManagerSnapshot.ReadSnapshot(doc, Root);
+		VariableManager.Instance.SetSnapshot(VMSnapshot);
 
 		ImageManagerSnapshot IMSnapshot = ImageManagerSnapshot.ReadSnapshot(doc, Root);
 		ImageManager.Instance.SetSnapshot(IMSnapshot);
@@ -111,8 +111,8 @@ public class SnapshotManager : MonoBehaviour {
 		CanvasManagerSnapshot CMSnapshot = CanvasManager.Instance.GetSnapshot();
 		CMSnapshot.WriteElement(doc,Root);
 
-		VariableManagerSnapshot IntVarSnapshot = VariableManager.Instance.GetSnapshot();
-		IntVarSnapshot.WriteElement(doc,Root);
+		VariableManagerSnapshot VMSnapshot = VariableManager.Instance.GetSnapshot();
+		VMSnapshot.WriteElement(doc,Root);
 
 		InGamePanelSnapshot IGPSnapshot = InGamePanel.Instance.GetSnapshot();
 		IGPSnapshot.WriteElement(doc,Root);
@@ -139,9 +139,9 @@ public class SnapshotManager : MonoBehaviour {
 			File.Delete(Filename);
 		}
 
-		string Filename2 = GetScreenshotFilenameFromPageAndSlot(iPage,iSlot);
-		if (File.Exists(Filename2)) {
-			File.Delete(Filename2);
+		string ScreenshotFilename = GetScreenshotFilenameFromPageAndSlot(iPage,iSlot);
+		if (File.Exists(ScreenshotFilename)) {
+			File.Delete(ScreenshotFilename);
 		}
 	}
 
