@@ -397,10 +397,10 @@ public class AudioManager : MonoBehaviour
 			Item = BGMMap[Name];
 			RemovalList.Add(Item);
 		}
-		foreach (BGMItem Item2 in RemovalList)
+		foreach (BGMItem RemovedItem in RemovalList)
 		{
-			GameObject.Destroy(Item2.gameObject);
-			BGMMap.Remove(Item2.Name);
+			GameObject.Destroy(RemovedItem.gameObject);
+			BGMMap.Remove(RemovedItem.Name);
 		}
 	}
 

@@ -269,7 +269,7 @@ public class KeyManager : MonoBehaviour
     {
         // One pending item is fired directly; with several, the else branch handles them together.
         int FireCount = EventFireList.Count + FireList.Count;
-        bool Return = FireCount > 0;
+        bool bKeysAvailable = FireCount > 0;
 
         if (FireCount <= 1)
         {
@@ -328,7 +328,7 @@ public class KeyManager : MonoBehaviour
         FireList.Clear();
         EventFireList.Clear();
 
-        return Return;
+        return bKeysAvailable;
     }
 
     /// <summary>
