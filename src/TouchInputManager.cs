@@ -226,7 +226,7 @@ public class TouchInputManager : MonoBehaviour
 			if (Touch.Duration > MinimumHoldDuration)
 			{
 				Vector2 Diff = Touch.CurrentPosition - Touch.StartPosition;
-				if (Diff.magnitude <= 100.0f)
+				if (Diff.magnitude <= TouchInputTouch.MaximumTapDelta)
 				{
 					PendingGestures.Add(GestureType.Hold);
 					RemoveList.Add(Touch);
