@@ -781,11 +781,11 @@ public class CanvasManager : MonoBehaviour {
         Label.OutlineEffect = NewObj.AddComponent<Outline>();
         Label.OutlineEffect.enabled = false;
 
-        int MySS = 1;
+        int ShadowMode = 1;
 
         // Mode 1 turns the drop shadow on and the outline off. Modes 2–4 all turn on the outline
         // only, and any other value changes neither.
-        SetShadowMode(Label.ShadowEffect, Label. OutlineEffect, MySS);
+        SetShadowMode(Label.ShadowEffect, Label. OutlineEffect, ShadowMode);
 
         return Label;
     }
