@@ -179,8 +179,6 @@ public class KeyManager : MonoBehaviour
             //Remove from map
             if (KeyMap.ContainsKey(Key))
             {
-                KeyManagerKey KMK = KeyMap[Key];
-
                 KeyMap.Remove(Key);
             }
         }
@@ -271,7 +269,7 @@ public class KeyManager : MonoBehaviour
     {
         // One pending item is fired directly; with several, the else branch handles them together.
         int FireCount = EventFireList.Count + FireList.Count;
-        bool Return = FireCount > 0;
+        bool bKeysAvailable = FireCount > 0;
 
         if (FireCount <= 1)
         {
@@ -330,7 +328,7 @@ public class KeyManager : MonoBehaviour
         FireList.Clear();
         EventFireList.Clear();
 
-        return Return;
+        return bKeysAvailable;
     }
 
     /// <summary>

@@ -198,8 +198,7 @@ public class TouchInputManager : MonoBehaviour
 
 				// A touch already turned into a hold was removed in Update, so its release finds
 				// nothing here and produces no second gesture.
-				GestureType G = Touch.GetGestureType(TP);
-				PendingGestures.Add(G);
+				PendingGestures.Add(Touch.GetGestureType(TP));
 				TouchMap.Remove(TP.Id);
 			}
 		}
@@ -227,7 +226,7 @@ public class TouchInputManager : MonoBehaviour
 			if (Touch.Duration > MinimumHoldDuration)
 			{
 				Vector2 Diff = Touch.CurrentPosition - Touch.StartPosition;
-				if (Diff.magnitude <= 100.0f)
+				if (Diff.magnitude <= TouchInputTouch.MaximumTapDelta)
 				{
 					PendingGestures.Add(GestureType.Hold);
 					RemoveList.Add(Touch);
